@@ -21,6 +21,7 @@ public class Test : MonoBehaviour {
 	private string appId = "YOUR_APP_ID";
 	private string appKey = "YOUR_APP_KEY";
 	private string url_return = "http://203.0.113.1";
+	private string url_account = Environment.GetEnvironmentVariable("GUGUPON_ACCOUNT") ?? "https://account.xiaomi.com/oauth2/authorize";
 
 	void Awake (){
 		Inst = this;
@@ -161,7 +162,7 @@ public class Test : MonoBehaviour {
 	#region mi
 	private void Testhttp(){
 		MsgAdd ("httptest");
-		string url = String.Format("https://account.xiaomi.com/oauth2/authorize?client_id={0}&client_secret={1}&redirect_uri={2}&response_type=code",appId,appKey,url_return);
+		string url = String.Format(url_account + "?client_id={0}&client_secret={1}&redirect_uri={2}&response_type=code",appId,appKey,url_return);
 		string logUrl = String.Format("https://account.xiaomi.com/oauth2/authorize?client_id={0}&client_secret={1}&redirect_uri={2}&response_type=code",appId,"***",url_return);
 		Debug.Log (logUrl);
 

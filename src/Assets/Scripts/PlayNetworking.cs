@@ -13,7 +13,7 @@ public class Net : MonoBehaviour
 
 
 #region Socket implement
-	private const string ipServer = "203.0.113.10";
+	private static readonly string ipServer = Environment.GetEnvironmentVariable("GUGUPON_SERVER") ?? "203.0.113.10";
 	private const int portServer = 17800;
 	
 	private static sock mainServerSocket = new sock();

@@ -131,7 +131,7 @@ public class GameStageGugupon : MonoBehaviour
 		
 		ReloadInfo();
 		
-		BGMID bgmid = UnityEngine.Random.Range(0,2)==0?BGMID.TwoDog:BGMID.ThreeDog;
+		BGMID bgmid = UnityEngine.Random.Range(0,2)==0?BGMID.MainMap1:BGMID.MainMap2;
 		audioManager.PlayMusic(bgmid);
 		
 		PlayerManager.gameStatus = GameStatus.Map;

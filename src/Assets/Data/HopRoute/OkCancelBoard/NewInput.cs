@@ -1,0 +1,3 @@
+public static class NewInput {
+	public const string UP = "up", DOWN = "down", LEFT = "left", RIGHT = "right";
+}

@@ -1,0 +1,3 @@
+public enum PIECE {
+	EMPTY = -1
+}

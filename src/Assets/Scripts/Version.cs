@@ -1,0 +1,4 @@
+public class Version
+{
+	public const int versionFromClient = CMD.VERSION;
+}

@@ -1,0 +1,49 @@
+using System;
+using System.Net.Sockets;
+
+public class sock
+{
+	public bool socketReady = false;
+	private Socket s;
+
+	public void setupSocket(string ip, int port)
+	{
+		closeSocket();
+		s = new Socket(SocketType.Stream, ProtocolType.Tcp);
+		try
+		{
+			socketReady = s.ConnectAsync(ip, port).Wait(3000);
+		}
+		catch(Exception)
+		{
+		}
+		if(!socketReady) closeSocket();
+	}
+
+	public void writeSocket(byte[] buf, int len)
+	{
+		if(!socketReady) return;
+		try
+		{
+			s.Send(buf, len, SocketFlags.None);
+		}
+		catch(Exception)
+		{
+			closeSocket();
+		}
+	}
+
+	public int readSocket(byte[] buf, int offset, int len)
+	{
+		if(!socketReady || s.Available < len) return 0;
+		for(int n = 0 ; n < len ; ) n += s.Receive(buf, offset + n, len - n, SocketFlags.None);
+		return len;
+	}
+
+	private void closeSocket()
+	{
+		socketReady = false;
+		if(s != null) s.Close();
+		s = null;
+	}
+}
