@@ -18,6 +18,9 @@ namespace GuguPonHost
 		{
 			CultureInfo.CurrentCulture = CultureInfo.InvariantCulture;
 			Engine.SceneBuilder = Scenes.Build;
+			Engine.Quit = false;
+			foreach (GameObject g in Engine.Roots) UnityEngine.Object.Destroy(g);
+			Engine.Frame();
 			Engine.LoadScene("Init");
 			Engine.Frame();
 		}
@@ -35,7 +38,10 @@ namespace GuguPonHost
 					if (a.Length == 3 && float.TryParse(a[1], out x) && float.TryParse(a[2], out y)) return Mouse(new Vector2(x, y));
 					return Click(rest);
 				case "wait": Wait(float.Parse(rest)); return "";
-				case "load": Engine.LoadScene(rest); return "";
+				case "load":
+					if (Array.IndexOf(Scenes.Names, rest) < 0) return "error: no scene " + rest;
+					Engine.LoadScene(rest);
+					return "";
 				case "send": return Send(a);
 				case "look": return Look();
 				case "quit": return "";
@@ -88,13 +94,16 @@ namespace GuguPonHost
 			return "error: nothing to click named " + name;
 		}
 
-		// Game time for the frames, and at least a little real time for the server's answers.
+		// Frames for that much game time, paced over at least a quarter of it in real time (60 ms at least),
+		// so that the server's answers and the fetched pictures arrive as they would.
 		static void Wait(float seconds)
 		{
 			var watch = Stopwatch.StartNew();
 			int n = Math.Max(1, (int)Math.Round(seconds / Engine.Step));
-			for (int i = 0; i < n; i++) {
-				if (i == n - 1) while (watch.ElapsedMilliseconds < 60) Thread.Sleep(5);
+			double ms = Math.Max(60, seconds * 250);
+			for (int i = 1; i <= n; i++) {
+				int left = (int)(ms * i / n - watch.ElapsedMilliseconds);
+				if (left > 0) Thread.Sleep(left);
 				Engine.Frame();
 			}
 		}
@@ -140,7 +149,7 @@ namespace GuguPonHost
 			sb.Append("music: " + (music != null && music.isPlaying && music.clip != null ? music.clip.name : "none") + "\n");
 			var stages = new List<StageObj>();
 			foreach (GameObject r in Engine.Roots.ToList()) Walk(r.transform, "", sb, stages);
-			foreach (string s in GUI.Labels) sb.Append("gui label: " + Line(s) + "\n");
+			foreach (string s in GUI.Labels) if (s != "") sb.Append("gui label: " + Line(s) + "\n");
 			foreach (string s in GUI.Buttons) sb.Append("gui button: " + Line(s) + "\n");
 			foreach (StageObj s in stages.OrderBy(s => s.GetStageNum)) {
 				Vector3 p = Camera.main.WorldToScreenPoint(s.transform.position);
@@ -178,6 +187,8 @@ namespace GuguPonHost
 			if (!string.IsNullOrEmpty(sprite)) sb.Append(path + ": sprite " + sprite + "\n");
 			UITexture tx = g.GetComponent<UITexture>();
 			if (tx != null) sb.Append(path + ": picture " + (tx.mainTexture != null ? tx.mainTexture.name : "none") + "\n");
+			Renderer r = g.renderer;
+			if (r != null && r.material.mainTexture != null) sb.Append(path + ": picture " + r.material.mainTexture.name + "\n");
 			foreach (Transform c in t) Walk(c, path, sb, stages);
 		}
 

@@ -7,6 +7,7 @@ namespace GuguPonHost
 {
 	public static class Scenes
 	{
+		public static readonly string[] Names = { "Init", "Story", "HomeGugupon", "StageGugupon", "main_play", "Test" };
 		const string UI = "/UI Root/Camera/", P = UI + "Panel/";
 		static readonly Dictionary<string, GameObject> made = new Dictionary<string, GameObject>(), prefabs = new Dictionary<string, GameObject>();
 
@@ -266,7 +267,7 @@ namespace GuguPonHost
 		static string Board<T>(string path) where T : Component
 		{
 			A<ShowBoardTween>(path);
-			A<UITexture>(path + "/background");
+			A<UITexture>(path + "/background").mainTexture = new Texture2D { name = "board_background" };
 			G(path + "/front");
 			A<T>(path);
 			return path + "/front/";
@@ -286,7 +287,7 @@ namespace GuguPonHost
 
 		static void Buttons(string prefix, string tag, params string[] names)
 		{
-			foreach (string n in names) A<UIButton>(prefix + n, tag);
+			foreach (string n in names) A<UIButton>(prefix + n, tag).normalSprite = n;
 		}
 
 		static void Labels(string prefix, params string[] names)
