@@ -53,12 +53,12 @@ namespace GuguPonHost
 			Black("");
 			SysMessage();
 			A<SpriteRenderer>("/background");
+			Labels(P + "board_home/", "txt_anykey", "version");
+			A<BoardHome>(P + "board_home");
 			string f = Board<BoardFirstMirenor>(P + "boardFirstMirenor");
 			Buttons(f, null, "btn_left", "btn_right", "btn_change_nickname", "btn_ok");
 			Photo(f + "photo_image", null);
 			Labels(f, "txt_photo_num", "txt_nickname");
-			Labels(P + "board_home/", "txt_anykey", "version");
-			A<BoardHome>(P + "board_home");
 		}
 
 		static void Map(Camera cam)
