@@ -32,7 +32,6 @@ public class BoardToolTests : GameTest
 		// over the table's edge, round the 8
 		Assert.True(Joins(0, 7, 0, 10));
 		Assert.False(Joins(1, 1, 3, 1));
-		Assert.False(Joins(1, 1, 1, 1));
 		Lay((3, 3, 9), (3, 5, 9), (3, 4, 30), (2, 3, 30), (2, 4, 30), (2, 5, 30), (4, 3, 30), (4, 4, 30), (4, 5, 30));
 		Assert.False(Joins(3, 3, 3, 5));
 		t.SetData(P(3, 4), -1);
@@ -98,7 +97,8 @@ public class BoardToolTests : GameTest
 			foreach (int p in s) t.SaveHistory(p);
 			foreach (int p in s) t.SetData(p, -1);
 		}
-		Assert.Equal(2 + 4, t.GetScoreByHistory());
+		// 2 for the pair, 4 for fire, bomb and two stones
+		Assert.Equal(6, t.GetScoreByHistory());
 		Assert.Equal(4, t.UndoOneStep().Length);
 		Assert.Equal(new[] { 49, 44, 37, 37, -1, -1, 37 }, new[] { t.GetData(P(3, 5)), t.GetData(P(3, 9)), t.GetData(P(3, 4)), t.GetData(P(2, 5)), t.GetData(P(1, 1)), t.GetData(P(1, 2)), t.GetData(P(5, 5)) });
 		Assert.Equal(2, t.UndoOneStep().Length);

@@ -1,46 +1,132 @@
 using System;
+using System.IO;
 using System.Linq;
 using Xunit;
-using Xunit.Abstractions;
 
 public class PlayTests : GameTest
 {
-	readonly ITestOutputHelper o;
-	public PlayTests(ITestOutputHelper o) { this.o = o; }
+	static readonly int[] stage1 = { 2, 3, 2, 4, 2, 7, 2, 8, 4, 3, 4, 4, 4, 7, 4, 8 };
 
-	void W(string s) => o.WriteLine(string.Join("\n", Array.FindAll(s.Split('\n'), l => !l.StartsWith(" -1 -1 -1 -1 -1 -1 -1 -1 -1 -1 -1 -1") && !l.StartsWith("stage "))));
+	static string[] Stage(int n) => File.ReadAllLines(AppContext.BaseDirectory + "Resources/data/Stage.txt")[n - 1].Split('\t');
+
+	static int[] Grid(string look) => Table(look, out _, out _, out _, out _).Cast<int>().ToArray();
+
+	// waits (up to 15 s of game time) for a screen that passes
+	string Until(Func<string, bool> ok)
+	{
+		string l = Look();
+		for (int i = 0; i < 60 && !ok(l); i++) l = Do("wait 0.25", "look");
+		Assert.True(ok(l), l);
+		return l;
+	}
+
+	string Score() => Shown("ui_stage/txt_stagescore");
 
 	[Fact]
-	public void Explore()
+	public void AStageClearedShowsItsRewardThenTheNextStageOnTheMap()
 	{
 		ToMap();
-		PlayStage();
-		W(Do("press Escape", "look"));
-		W(Do("press left", "look"));
-		W(Do("press right", "press Space", "look"));
-		W(Do("press M", "look"));
-		W(Do("press down", "look"));
-		W(Do("press up", "look"));
-		W(Do("press M", "look"));
-		Cell(2, 3);
-		W(Do("press M", "press Space", "look"));
+		string play = PlayStage(), s = Shown(play, "txt_time_s");
+		string[] data = Stage(1);
+		Assert.Equal(data[8].Split(',').Select(int.Parse), Grid(play));
+		Assert.Equal("01", Shown(play, "ui_stage/txt_stagenum"));
+		Assert.Equal(data[1], Shown(play, "ui_stage/txt_stagename"));
+		Assert.Equal("sprite boss_" + int.Parse(data[3]).ToString("00"), Shown(play, "panel/PhotoBoss"));
+		Assert.NotEqual(s, Shown(Do("wait 1", "look"), "txt_time_s"));
+		var scores = new int[4];
+		for (int i = 0; i < 16; i += 4) {
+			Cell(stage1[i], stage1[i + 1]);
+			Cell(stage1[i + 2], stage1[i + 3]);
+			scores[i / 4] = int.Parse(Score());
+		}
+		// 2 a pair, 4 for the second pair of 0s in a row
+		Assert.Equal(new[] { 2, 4, 8, 10 }, scores);
+		Assert.All(Grid(Look()), id => Assert.Equal(-1, id));
+		Until(l => l.Contains("music: GameWin"));
+		string reward = Until(l => l.Contains("board_reward/"));
+		Assert.Equal("10", Shown(reward, "mission_completed/txt_stage_nowscore"));
+		Assert.Equal("100", Shown(reward, "mission_completed/txt_num_energy"));
+		string map = Do("press Space", "wait 2", "look");
+		Assert.Contains("stage 1: Clear", map);
+		Assert.Contains("stage 2: Now", map);
+		Assert.Equal("10", Shown(map, "player_info/txt_player_score"));
 	}
 
 	[Fact]
-	public void ExploreVs()
+	public void ADeadEndIsUndoneForTwoDiamondsAndPlayGoesOn()
 	{
 		ToMap();
-		W(Do("click btn_vsAI", "wait 1", "look"));
-		W(Do("click btn_ai_0", "wait 2", "look"));
-		var sw = System.Diagnostics.Stopwatch.StartNew();
-		Cell(3, 1); Cell(2, 8);
-		for (int i = 0; i < 200; i++) {
-			string l = Do("wait 0.5", "look");
-			if (i % 4 == 0) W(l);
-			if (l.Contains("music: GameLose") || l.Contains("board_reward")) { W(l); break; }
+		PlayStage();
+		for (int i = 0; i < 16; i += 2) Cell(stage1[i], stage1[i + 1]);
+		Until(l => l.Contains("board_reward/"));
+		Do("press Space", "wait 2");
+		string play = PlayStage();
+		Assert.Equal("02", Shown(play, "txt_stagenum"));
+		Cell(3, 7);
+		Cell(4, 7);
+		Until(l => l.Contains("music: GameLose"));
+		Until(l => l.Contains("BoardUndoAlert/btn_ok"));
+		Do("press Space");
+		string back = Until(l => Grid(l)[3 * 12 + 7] == 3);
+		Assert.Equal(Grid(play), Grid(back));
+		Assert.DoesNotContain("BoardUndoAlert/", back);
+		Do("wait 1");
+		Cell(3, 5);
+		Cell(3, 7);
+		int[] g = Grid(Do("wait 1", "look"));
+		Assert.Equal((-1, -1, "2"), (g[3 * 12 + 5], g[3 * 12 + 7], Score()));
+		Assert.DoesNotContain("GameLose", Look());
+		string map = Do("press Escape", "press left", "press Space", "wait 2", "look");
+		Assert.Equal("3", Shown(map, "player_info/txt_player_diamond"));
+	}
+
+	[Fact]
+	public void EscapeOrTheMenuAsksToQuit()
+	{
+		ToMap();
+		PlayStage();
+		const string q = "BoardQuitAlert/";
+		Assert.Equal("sprite btn_stage_board_cancel_on", Shown(Do("press Escape", "look"), q + "btn_cancel"));
+		Assert.DoesNotContain(q, Do("press Space", "look"));
+		Cell(2, 3);
+		Cell(2, 4);
+		Assert.Equal("2", Score());
+		int[] g = Grid(Look());
+		Assert.Equal("sprite btn_game_quit_on", Shown(Do("press M", "look"), "btn_game_quit"));
+		Assert.Equal("sprite btn_game_quit", Shown(Do("press down", "look"), "btn_game_quit"));
+		// undo, with a move left: nothing to take back
+		string l = Do("press Space", "wait 1", "look");
+		Assert.DoesNotContain(q, l);
+		Assert.Equal(g, Grid(l));
+		Assert.Equal("sprite btn_game_quit_on", Shown(Do("press up", "look"), "btn_game_quit"));
+		Assert.Equal("sprite btn_stage_board_ok_on", Shown(Do("press Space", "press left", "look"), q + "btn_ok"));
+		Assert.Contains("scene: StageGugupon", Do("press Space", "wait 2", "look"));
+	}
+
+	[Fact]
+	public void VsAIWonWithMorePairsGivesTheLevelsEnergy()
+	{
+		UnityEngine.Random.seed = 1;
+		ToMap();
+		Assert.Equal("10", Shown(Do("click btn_vsAI", "wait 1", "look"), "btn_ai_0/earn_energy"));
+		string play = Do("click btn_ai_0", "wait 2", "look");
+		Assert.Equal(("0", "0"), (Shown(play, "ui_battle1/txt_count_1"), Shown(play, "ui_battle1/txt_count_2")));
+		Assert.DoesNotContain("ui_stage/", play);
+		Cell(3, 1);
+		Cell(2, 8);
+		Assert.Equal("2", Shown("txt_count_1"));
+		Until(l => Shown(l, "txt_count_2") == "2");
+		// the rest as fast as clicks go: the AI waits between its pairs
+		for (int k = 0; k < 5; k++) {
+			int[] t = Grid(Look());
+			foreach (var pair in Enumerable.Range(0, 84).Where(i => t[i] >= 0).GroupBy(i => t[i]))
+				foreach (int p in pair) Cell(p / 12, p % 12);
 		}
-		o.WriteLine(sw.Elapsed.ToString());
-		W(Do("wait 4", "look"));
-		W(Do("press Space", "wait 2", "look"));
+		string end = Until(l => l.Contains("music: GameWin"));
+		int me = int.Parse(Shown(end, "txt_count_1")), ai = int.Parse(Shown(end, "txt_count_2"));
+		Assert.True(me > ai);
+		Assert.Equal(Grid(play).Count(id => id >= 0), me + ai);
+		Assert.Equal("10", Shown(Until(l => l.Contains("board_reward/")), "energy_only/txt_num_energy"));
+		Assert.Equal("510", Shown(Do("press Space", "wait 2", "look"), "txt_player_energy"));
 	}
 }
