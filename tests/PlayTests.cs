@@ -78,6 +78,28 @@ public class PlayTests : GameTest
 		Assert.DoesNotContain("GameLose", Look());
 		string map = Do("press Escape", "press left", "press Space", "wait 2", "look");
 		Assert.Equal("3", Shown(map, "player_info/txt_player_diamond"));
+		Assert.Equal("400", Shown(map, "player_info/txt_player_energy"));
+	}
+
+	[Fact]
+	public void TheFirstClearOfADiamondStageGivesTheDiamond()
+	{
+		ToMap();
+		PlayerManager.playStageNum = 3;
+		Do("load main_play", "wait 1");
+		// 7s, 15s, fire with the bomb (it frees the walled-in 8), then the 8s
+		foreach (int[] c in new[] { new[] { 1, 8, 1, 9 }, new[] { 5, 2, 5, 3 }, new[] { 3, 9, 3, 5 }, new[] { 3, 3, 5, 8 } }) {
+			Cell(c[0], c[1]);
+			Cell(c[2], c[3]);
+		}
+		string reward = Until(l => l.Contains("board_reward/"));
+		Assert.Equal("1", Shown(reward, "stage_completed/txt_num_diamond"));
+		// 2 + 2 + 5 (fire, bomb and three stones) + 2
+		Assert.Equal("11", Shown(reward, "stage_completed/txt_stage_nowscore"));
+		string map = Do("press Space", "wait 2", "look");
+		Assert.Equal("6", Shown(map, "player_info/txt_player_diamond"));
+		Assert.Matches("stage 3: Clear at [0-9,]+\n", map);
+		Assert.Contains("stage 4: Now", map);
 	}
 
 	[Fact]
