@@ -65,6 +65,15 @@ public abstract class GameTest : IDisposable
 
 	protected string Shown(string path) => Shown(Look(), path);
 
+	// waits (up to 15 s of game time) for a screen that passes
+	protected string Until(Func<string, bool> ok)
+	{
+		string l = Look();
+		for (int i = 0; i < 60 && !ok(l); i++) l = Do("wait 0.25", "look");
+		Assert.True(ok(l), l);
+		return l;
+	}
+
 	protected static int[,] Table(string look, out float x0, out float dx, out float y0, out float dy)
 	{
 		string[] lines = look.Split('\n');
@@ -90,7 +99,7 @@ public abstract class GameTest : IDisposable
 	protected void ToHome()
 	{
 		Do("wait 4", "press Space", "wait 2");
-		for (int i = 0; i < 20 && Look().Contains("boardFirstMirenor") && Shown("txt_nickname") == null; i++) Do("wait 0.5");
+		Until(l => !l.Contains("boardFirstMirenor") || Shown(l, "txt_nickname") != null);
 	}
 
 	// first run: saves the profile the board shows and logs in

@@ -32,9 +32,7 @@ public class LoginTests : GameTest
 		Assert.DoesNotContain(Board, home);
 		Assert.Contains("music: TitleLogin", home);
 		Assert.Equal(nickname, PlayerManager.netInfo.nickname);
-		string anykey = Shown(home, "board_home/txt_anykey");
-		for (int i = 0; i < 8 && anykey == null; i++) anykey = Shown(Do("wait 0.25", "look"), "board_home/txt_anykey");
-		Assert.Equal("<点任意键继续>", anykey);
+		Until(l => Shown(l, "board_home/txt_anykey") == "<点任意键继续>");
 		Do("press Space", "wait 2");
 		Assert.Contains("scene: StageGugupon", Look());
 

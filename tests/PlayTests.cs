@@ -11,15 +11,6 @@ public class PlayTests : GameTest
 
 	static int[] Grid(string look) => Table(look, out _, out _, out _, out _).Cast<int>().ToArray();
 
-	// waits (up to 15 s of game time) for a screen that passes
-	string Until(Func<string, bool> ok)
-	{
-		string l = Look();
-		for (int i = 0; i < 60 && !ok(l); i++) l = Do("wait 0.25", "look");
-		Assert.True(ok(l), l);
-		return l;
-	}
-
 	string Score() => Shown("ui_stage/txt_stagescore");
 
 	[Fact]

@@ -1,5 +1,3 @@
-using System.IO;
-using GameServer;
 using Xunit;
 
 public class StartTests : GameTest
@@ -8,15 +6,11 @@ public class StartTests : GameTest
 	public void StartsAtInitThenStoryThenHome()
 	{
 		Assert.StartsWith("scene: Init", Look());
-		Do("wait 4");
-		string story = Look();
+		string story = Do("wait 4", "look");
 		Assert.Contains("scene: Story", story);
 		Assert.Contains("music: TitleStory", story);
-		ToHomeAfterStory();
-		string home = Look();
+		string home = Do("press Space", "wait 2", "look");
 		Assert.Contains("scene: HomeGugupon", home);
 		Assert.Equal("v" + Version.versionFromClient, Shown(home, "board_home/version"));
 	}
-
-	void ToHomeAfterStory() => Do("press Space", "wait 2");
 }
