@@ -64,7 +64,6 @@ namespace UnityEngine
 		}
 
 		public int childCount => ch.Count;
-		public Transform GetChild(int i) => ch[i];
 		public IEnumerator GetEnumerator() => ch.ToArray().GetEnumerator();
 
 		public void Translate(Vector3 v) => position += rotation * v;
