@@ -142,4 +142,18 @@ public class PlayTests : GameTest
 		Assert.Equal("10", Shown(Until(l => l.Contains("board_reward/")), "energy_only/txt_num_energy"));
 		Assert.Equal("510", Shown(Do("press Space", "wait 2", "look"), "txt_player_energy"));
 	}
+
+	[Fact]
+	public void VsAILostGoesBackToTheMapOnAnyKey()
+	{
+		// with this seed the AI once froze when a new line was drawn over one still drawing
+		UnityEngine.Random.seed = 1;
+		ToMap();
+		Do("click btn_vsAI", "wait 1", "click btn_ai_2", "wait 30");
+		string end = Until(l => l.Contains("music: GameLose"));
+		Assert.Equal(("0", "28"), (Shown(end, "txt_count_1"), Shown(end, "txt_count_2")));
+		Until(l => l.Contains("panel/txt_anykey"));
+		Assert.DoesNotContain("board_reward/", Look());
+		Assert.Contains("scene: StageGugupon", Do("press Space", "wait 2", "look"));
+	}
 }

@@ -80,6 +80,7 @@ public class DrawClearLine : MonoBehaviour {
 	public void Draw (Vector2[] points, System.Action callback)
 	{
 		OnPlayEnd = callback;
+		i = count = 0;
 		AudioSource.PlayClipAtPoint (sound[0], new Vector3 (0, 0));
 		Draw (points);
 	}
