@@ -2,8 +2,6 @@
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
-using System.IO;
-using System.Linq;
 using System.Security.Cryptography;
 
 namespace UnityEngine
@@ -19,8 +17,7 @@ namespace UnityEngine
 			void Say(string s) => q.Add((who, s));
 			switch (method) {
 			case "mi_login":
-				var f = Path.Combine(AppContext.BaseDirectory, "Resources", "data", "PhotoUrl.txt");
-				var photo = File.Exists(f) ? File.ReadLines(f).FirstOrDefault()?.Trim() : "";
+				var photo = (Resources.Load("data/PhotoUrl") as TextAsset)?.text.Split('\n')[0].Trim() ?? "";
 				Say("UID\t10001\t" + Convert.ToHexString(RandomNumberGenerator.GetBytes(16)).ToLowerInvariant());
 				Say("PROFILE\tMiTester\t20001\t" + photo);
 				break;
