@@ -1,3 +1,4 @@
+using System.Linq;
 using Xunit;
 
 public class BoardToolTests : GameTest
@@ -84,6 +85,11 @@ public class BoardToolTests : GameTest
 		t.SetData(P(3, 7), 3);
 		t.SetData(P(4, 7), 3);
 		Assert.False(t.isDead());
+		// moves left, but none leads to a clear table
+		Lay(dead.Concat(Enumerable.Range(0, 16).Select(i => (i / 12 * 6, i % 12, i / 2 + 21))).ToArray());
+		t.manualDepth = true;
+		t.depth = 1;
+		Assert.Equal(new[] { -1, -1 }, t.SearchSolutions());
 		Lay((3, 3, 37));
 		Assert.True(t.isClear());
 	}

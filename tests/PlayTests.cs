@@ -73,6 +73,31 @@ public class PlayTests : GameTest
 	}
 
 	[Fact]
+	public void CancelOnTheUndoBoardGoesBackToTheMap()
+	{
+		ToMap();
+		PlayerManager.playStageNum = 2;
+		Do("load main_play", "wait 1");
+		Cell(3, 7);
+		Cell(4, 7);
+		Until(l => l.Contains("BoardUndoAlert/btn_ok"));
+		Do("press right", "click BoardUndoAlert/btn_cancel", "wait 2");
+		Assert.Contains("scene: StageGugupon", Look());
+	}
+
+	[Fact]
+	public void TheWinAnimationAndAClearLineEachCallBackOnce()
+	{
+		Do("load main_play", "wait 0.2");
+		int wins = 0, lines = 0;
+		UnityEngine.GameObject.Find("/PlayAnimatWin").GetComponent<winPlayResult>().Play(() => wins++);
+		DrawClearLine d = UnityEngine.GameObject.Find("/mainTable/DrawClearLine_1P").GetComponent<DrawClearLine>();
+		d.Draw(new[] { new UnityEngine.Vector2(0, 0), new UnityEngine.Vector2(3 * d.unitLength, 0) }, () => lines++);
+		Do("wait 10");
+		Assert.Equal((1, 1), (wins, lines));
+	}
+
+	[Fact]
 	public void TheFirstClearOfADiamondStageGivesTheDiamond()
 	{
 		ToMap();

@@ -177,6 +177,7 @@ public class winPlayResult : MonoBehaviour {
 
 	void blink()
 	{
+		startRemove = false;
 		if(OnPlayEnd!=null)		OnPlayEnd();
 	}
 }

@@ -401,7 +401,7 @@ public class BoardTool : MonoBehaviour {
 				this.boardData.CopyDic(this.boardData.ChessDic, tmpBoardDatachessDic);
 				this.boardData.deletedPce.Remove(possA);
 				this.boardData.deletedPce.Remove(possB);
-				if (ans[0] >= 0) {
+				if (ans[0] < 0) {
 					continue;
 				} else {
 					return new int[] { possA, possB };

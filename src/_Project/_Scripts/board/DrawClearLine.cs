@@ -62,7 +62,7 @@ public class DrawClearLine : MonoBehaviour {
 					Draw (tempPoints);
 				}
 			
-				if (len - 1 == i) {
+				if (len - 1 == i && len > 2) {
 					i = 0;
 					StartCoroutine (waitDelLine ());
 				}
@@ -90,7 +90,7 @@ public class DrawClearLine : MonoBehaviour {
 		tempPoints = points;
 		len = points.Length;
 
-		if (len == 2)
+		if (len == 2 && i == 0)
 			StartCoroutine (waitDelLine ());
 
 		if (len < 2) {

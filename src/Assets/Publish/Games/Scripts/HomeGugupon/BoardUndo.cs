@@ -32,6 +32,7 @@ public class BoardUndo : MonoBehaviour {
 		background = transform.Find("background").gameObject;
 
 		UIEventListener.Get(btnList[Select.Ok].transform.gameObject).onClick = ButtonClick;
+		UIEventListener.Get(btnList[Select.Cancel].transform.gameObject).onClick = ButtonClick;
 		UIEventListener.Get(background).onClick = ButtonClick;
 	}
 
