@@ -159,56 +159,56 @@ public class NetInfo
 		Report("S2C_Login");
 	}
 
-	public void S2C_Load(int maxStage, int maxScore, int dailyCount, int count5, int count6)
+	public void S2C_Load(int maxStage, int totalScore, int dailyCount, int energy, int diamond)
 	{
 		lastStage = maxStage;
-		totalScore = maxScore;
-		energy = count5;
-		diamond = count6;
+		this.totalScore = totalScore;
+		this.energy = energy;
+		this.diamond = diamond;
 		energyTime = Time.realtimeSinceStartup;
 		Report("S2C_Load");
 	}
 
-	public void S2C_Stage(int mode, int stage, int dailyCount)
+	public void S2C_Stage(int ok, int stage, int dailyCount)
 	{
-		ok = mode;
+		this.ok = ok;
 		if(ok == 1 && energy >= 100) energy -= 100;
 		else if(ok == 1) diamond--;
 		Report("S2C_Stage");
 	}
 
-	public void S2C_Stage_Result(int stage, int score, int tscore)
+	public void S2C_Stage_Result(int stage, int score, int totalScore)
 	{
 		GameObject manager = GameObject.Find("/StageManager");
 		StageStruct info = manager == null ? null : manager.GetComponent<StageManager>().FindStageMapInfo(PlayerManager.playStageNum);
 		earnDiamond = PlayerManager.playStageNum > lastStage && info != null && info.isDiamondReward ? 1 : 0;
 		lastStage = stage;
-		totalScore = tscore;
+		this.totalScore = totalScore;
 		energy += 100;
 		diamond += earnDiamond;
 		needLoadChartTopData = true;
 		Report("S2C_Stage_Result");
 	}
 
-	public void S2C_Stage_Undo(int mode, int stage)
+	public void S2C_Stage_Undo(int ok, int stage)
 	{
-		ok = mode;
+		this.ok = ok;
 		if(ok == 1) diamond -= 2;
 		Report("S2C_Stage_Undo");
 	}
 
-	public void S2C_Stage_Rec(int stage, ulong maskWatching, ulong maskRec, int decade, int count)
+	public void S2C_Stage_Rec(int stage, ulong myScore, ulong worldScore, int tryCount, int passCount)
 	{
-		find_myscore = (int)maskWatching;
-		find_worldscore = (int)maskRec;
-		find_try = decade;
-		find_pass = count;
+		find_myscore = (int)myScore;
+		find_worldscore = (int)worldScore;
+		find_try = tryCount;
+		find_pass = passCount;
 		Report("S2C_Stage_Rec");
 	}
 
-	public void S2C_Vs(int mode, int stage)
+	public void S2C_Vs(int ok, int stage)
 	{
-		ok = mode;
+		this.ok = ok;
 		if(ok == 1) energy -= BoardVsAI.costEnergyList[aiLevel];
 		Report("S2C_Vs");
 	}

@@ -50,65 +50,65 @@ public class Net : MonoBehaviour
 			return;
 		}
 		
-		if(recvCMD == 10)
+		if(recvCMD == CMD.S2C_ERROR)
 		{
 			S2C_Error();return;
 		}
-		if(recvCMD == 32)
+		if(recvCMD == CMD.S2C_LOGIN)
 		{
 			S2C_Login();return;
 		}
-		if(recvCMD == 48)
+		if(recvCMD == CMD.S2C_LOAD)
 		{
 			S2C_Load();return;
 		}
 		
-		if(recvCMD == 64)
+		if(recvCMD == CMD.S2C_STAGE)
 		{
 			S2C_Stage();return;
 		}
-		if(recvCMD == 65)
+		if(recvCMD == CMD.S2C_STAGE_RESULT)
 		{
 			S2C_Stage_Result();return;
 		}
-		if(recvCMD == 66)
+		if(recvCMD == CMD.S2C_STAGE_UNDO)
 		{
 			S2C_Stage_Undo();return;
 		}
-		if(recvCMD == 69)
+		if(recvCMD == CMD.S2C_STAGE_REC)
 		{
 			S2C_Stage_Rec();return;
 		}
 		
-		if(recvCMD == 80)
+		if(recvCMD == CMD.S2C_VS)
 		{
 			S2C_Vs();return;
 		}
-		if(recvCMD == 81)
+		if(recvCMD == CMD.S2C_VS_RESULT)
 		{
 			S2C_Vs_Result();return;
 		}
 		
-		if(recvCMD == 96)
+		if(recvCMD == CMD.S2C_CHART_TOP)
 		{
 			S2C_Chart_Top();return;
 		}
-		if(recvCMD == 97)
+		if(recvCMD == CMD.S2C_CHART_PERCENT)
 		{
 			S2C_Chart_Percent();return;
 		}
 		
-		if(recvCMD == 118)
+		if(recvCMD == CMD.S2C_PLAYER_DATA)
 		{
 			S2C_Player_Data();return;
 		}
 		
-		if(recvCMD == 128)
+		if(recvCMD == CMD.S2C_PAYMENT)
 		{
 			S2C_Payment();return;
 		}
 		
-		if(recvCMD == 144)
+		if(recvCMD == CMD.S2C_ACTIVITY)
 		{
 			S2C_Activity();return;
 		}
@@ -154,11 +154,11 @@ public class Net : MonoBehaviour
 		{
 			recvPnt = 0;
 			int maxStage = Read_Int(recvData);
-			int maxScore = Read_Int(recvData);
+			int totalScore = Read_Int(recvData);
 			int dailyCount = Read_Int(recvData);
-			int count5 = Read_Int(recvData);
-			int count6 = Read_Int(recvData);
-			PlayerManager.netInfo.S2C_Load(maxStage, maxScore, dailyCount, count5, count6);
+			int energy = Read_Int(recvData);
+			int diamond = Read_Int(recvData);
+			PlayerManager.netInfo.S2C_Load(maxStage, totalScore, dailyCount, energy, diamond);
 		}
 		
 		recvPnt = 0;
@@ -171,10 +171,10 @@ public class Net : MonoBehaviour
 		if(recvPnt == dataLen)
 		{
 			recvPnt = 0;
-			byte mode = Read_Byte(recvData);
+			byte ok = Read_Byte(recvData);
 			int stage = Read_Int(recvData);
 			int dailyCount = Read_Int(recvData);
-			PlayerManager.netInfo.S2C_Stage(mode, stage, dailyCount);
+			PlayerManager.netInfo.S2C_Stage(ok, stage, dailyCount);
 		}
 		recvPnt = 0;
 		recvCMD = 0;		
@@ -188,8 +188,8 @@ public class Net : MonoBehaviour
 			recvPnt = 0;
 			int stage = Read_Int(recvData);
 			int score = Read_Int(recvData);
-			int tscore = Read_Int(recvData);
-			PlayerManager.netInfo.S2C_Stage_Result(stage, score, tscore);
+			int totalScore = Read_Int(recvData);
+			PlayerManager.netInfo.S2C_Stage_Result(stage, score, totalScore);
 		}
 		recvPnt = 0;
 		recvCMD = 0;		
@@ -201,9 +201,9 @@ public class Net : MonoBehaviour
 		if(recvPnt == dataLen)
 		{
 			recvPnt = 0;
-			byte mode = Read_Byte(recvData);
+			byte ok = Read_Byte(recvData);
 			int stage = Read_Int(recvData);
-			PlayerManager.netInfo.S2C_Stage_Undo(mode, stage);
+			PlayerManager.netInfo.S2C_Stage_Undo(ok, stage);
 		}
 		recvPnt = 0;
 		recvCMD = 0;		
@@ -216,11 +216,11 @@ public class Net : MonoBehaviour
 		{
 			recvPnt = 0;
 			int stage = Read_Int(recvData);
-			ulong maskWatching = Read_UInt64(recvData);
-			ulong maskRec = Read_UInt64(recvData);
-			int decade = Read_Int(recvData);
-			int count = Read_Int(recvData);
-			PlayerManager.netInfo.S2C_Stage_Rec(stage, maskWatching, maskRec, decade, count);
+			ulong myScore = Read_UInt64(recvData);
+			ulong worldScore = Read_UInt64(recvData);
+			int tryCount = Read_Int(recvData);
+			int passCount = Read_Int(recvData);
+			PlayerManager.netInfo.S2C_Stage_Rec(stage, myScore, worldScore, tryCount, passCount);
 		}
 		recvPnt = 0;
 		recvCMD = 0;		
@@ -232,9 +232,9 @@ public class Net : MonoBehaviour
 		if(recvPnt == dataLen)
 		{
 			recvPnt = 0;
-			byte mode = Read_Byte(recvData);
+			byte ok = Read_Byte(recvData);
 			int stage = Read_Int(recvData);
-			PlayerManager.netInfo.S2C_Vs(mode, stage);
+			PlayerManager.netInfo.S2C_Vs(ok, stage);
 		}
 		recvPnt = 0;
 		recvCMD = 0;		
@@ -323,11 +323,11 @@ public class Net : MonoBehaviour
 			recvPnt = 0;
 			int state = Read_Int(recvData);
 			string title = Read_UTF8String(recvData);
-			string discripution = Read_UTF8String(recvData);
+			string description = Read_UTF8String(recvData);
 			string discount = Read_UTF8String(recvData);
 			string startTime = Read_UTF8String(recvData);
 			string packageUrl = Read_UTF8String(recvData);
-			PlayerManager.netInfo.S2C_Activity(state, title, discripution, discount, startTime, packageUrl);
+			PlayerManager.netInfo.S2C_Activity(state, title, description, discount, startTime, packageUrl);
 		}
 		recvPnt = 0;
 		recvCMD = 0;		
@@ -339,7 +339,7 @@ public class Net : MonoBehaviour
 		mainServerSocket.setupSocket(ipServer, portServer);
 		if(!mainServerSocket.socketReady) return false;
 
-		SetCMD(32);
+		SetCMD(CMD.C2S_LOGIN);
 		
 		Buf_Set(Version.versionFromClient);
 		Buf_SetString(name);
@@ -347,7 +347,7 @@ public class Net : MonoBehaviour
 		Buf_SetString(nickname);
 		
 		BufSize();
-		mainServerSocket.writeSocket(bufData, pntBuf+5);
+		mainServerSocket.writeSocket(bufData, pntBuf + BASE_BUFFER_SIZE);
 
 		return true;
 	}
@@ -357,7 +357,7 @@ public class Net : MonoBehaviour
 		mainServerSocket.setupSocket(ipServer, portServer);
 		if(!mainServerSocket.socketReady) return false;
 		
-		SetCMD(33);
+		SetCMD(CMD.C2S_LOGIN_MI);
 		
 		Buf_Set(Version.versionFromClient);
 		Buf_SetULong(miliao_user_id);
@@ -377,7 +377,7 @@ public class Net : MonoBehaviour
 		mainServerSocket.setupSocket(ipServer, portServer);
 		if(!mainServerSocket.socketReady) return false;
 		
-		SetCMD(34);
+		SetCMD(CMD.C2S_LOGIN_MIRENOR);
 		
 		Buf_Set(Version.versionFromClient);
 		Buf_SetString(logname);
@@ -392,41 +392,41 @@ public class Net : MonoBehaviour
 
 	public static void C2S_Load(int pid, int rkey)
 	{
-		SetCMD(48);
+		SetCMD(CMD.C2S_LOAD);
 		
 		Buf_Set(pid);
 		Buf_Set(rkey);
 		
 		BufSize();
-		mainServerSocket.writeSocket(bufData, pntBuf+5);
+		mainServerSocket.writeSocket(bufData, pntBuf + BASE_BUFFER_SIZE);
 	}
 
 	public static void C2S_Ping(int pid, int rkey)
 	{
-		SetCMD(11);
+		SetCMD(CMD.C2S_PING);
 		
 		Buf_Set(pid);
 		Buf_Set(rkey);
 		
 		BufSize();
-		mainServerSocket.writeSocket(bufData, pntBuf+5);
+		mainServerSocket.writeSocket(bufData, pntBuf + BASE_BUFFER_SIZE);
 	}
 	
 	public static void C2S_Stage(int pid, int rkey, int xstage)
 	{
-		SetCMD(64);
+		SetCMD(CMD.C2S_STAGE);
 		
 		Buf_Set(pid);
 		Buf_Set(rkey);
 		Buf_Set(xstage);
 		
 		BufSize();
-		mainServerSocket.writeSocket(bufData, pntBuf+5);
+		mainServerSocket.writeSocket(bufData, pntBuf + BASE_BUFFER_SIZE);
 	}
 	
 	public static void C2S_Stage_Result(int pid, int rkey, int xstage, int score)
 	{
-		SetCMD(65);
+		SetCMD(CMD.C2S_STAGE_RESULT);
 		
 		Buf_Set(pid);
 		Buf_Set(rkey);
@@ -434,136 +434,136 @@ public class Net : MonoBehaviour
 		Buf_Set(score);
 
 		BufSize();
-		mainServerSocket.writeSocket(bufData, pntBuf+5);
+		mainServerSocket.writeSocket(bufData, pntBuf + BASE_BUFFER_SIZE);
 	}
 
 	public static void C2S_Stage_Undo(int pid, int rkey, int xstage)
 	{
-		SetCMD(66);
+		SetCMD(CMD.C2S_STAGE_UNDO);
 		
 		Buf_Set(pid);
 		Buf_Set(rkey);
 		Buf_Set(xstage);
 		
 		BufSize();
-		mainServerSocket.writeSocket(bufData, pntBuf+5);
+		mainServerSocket.writeSocket(bufData, pntBuf + BASE_BUFFER_SIZE);
 	}
 
 	public static void C2S_Stage_Rec(int pid, int rkey, int xstage)
 	{
-		SetCMD(69);
+		SetCMD(CMD.C2S_STAGE_REC);
 		
 		Buf_Set(pid);
 		Buf_Set(rkey);
 		Buf_Set(xstage);
 		
 		BufSize();
-		mainServerSocket.writeSocket(bufData, pntBuf+5);
+		mainServerSocket.writeSocket(bufData, pntBuf + BASE_BUFFER_SIZE);
 	}
 	
 	public static void C2S_Vs(int pid, int rkey, int kind)
 	{
-		SetCMD(80);
+		SetCMD(CMD.C2S_VS);
 		
 		Buf_Set(pid);
 		Buf_Set(rkey);
 		Buf_Set(kind);
 		
 		BufSize();
-		mainServerSocket.writeSocket(bufData, pntBuf+5);
+		mainServerSocket.writeSocket(bufData, pntBuf + BASE_BUFFER_SIZE);
 	}
 	
 	public static void C2S_Vs_Result(int pid, int rkey, int kind)
 	{
-		SetCMD(81);
+		SetCMD(CMD.C2S_VS_RESULT);
 		
 		Buf_Set(pid);
 		Buf_Set(rkey);
 		Buf_Set(kind);
 		
 		BufSize();
-		mainServerSocket.writeSocket(bufData, pntBuf+5);
+		mainServerSocket.writeSocket(bufData, pntBuf + BASE_BUFFER_SIZE);
 	}
 
 	public static void C2S_Chart_Top(int pid, int rkey)
 	{
-		SetCMD(96);
+		SetCMD(CMD.C2S_CHART_TOP);
 		
 		Buf_Set(pid);
 		Buf_Set(rkey);
 		
 		BufSize();
-		mainServerSocket.writeSocket(bufData, pntBuf+5);
+		mainServerSocket.writeSocket(bufData, pntBuf + BASE_BUFFER_SIZE);
 	}
 	
 	public static void C2S_Chart_Percent(int pid, int rkey)
 	{
-		SetCMD(97);
+		SetCMD(CMD.C2S_CHART_PERCENT);
 		
 		Buf_Set(pid);
 		Buf_Set(rkey);
 		
 		BufSize();
-		mainServerSocket.writeSocket(bufData, pntBuf+5);
+		mainServerSocket.writeSocket(bufData, pntBuf + BASE_BUFFER_SIZE);
 	}
 
 	public static void C2S_Player_Data(int pid, int rkey, int pid_player)
 	{
-		SetCMD(118);
+		SetCMD(CMD.C2S_PLAYER_DATA);
 		
 		Buf_Set(pid);
 		Buf_Set(rkey);
 		Buf_Set(pid_player);
 		
 		BufSize();
-		mainServerSocket.writeSocket(bufData, pntBuf+5);
+		mainServerSocket.writeSocket(bufData, pntBuf + BASE_BUFFER_SIZE);
 	}
 
 	public static void C2S_Activity(int pid, int rkey)
 	{
-		SetCMD(144);
+		SetCMD(CMD.C2S_ACTIVITY);
 		
 		Buf_Set(pid);
 		Buf_Set(rkey);
 		
 		BufSize();
-		mainServerSocket.writeSocket(bufData, pntBuf+5);
+		mainServerSocket.writeSocket(bufData, pntBuf + BASE_BUFFER_SIZE);
 	}
 	
 	public static void C2S_Payment_Mi(int pid, int rkey)
 	{
-		SetCMD(128);
+		SetCMD(CMD.C2S_PAYMENT_MI);
 		
 		Buf_Set(pid);
 		Buf_Set(rkey);
 		
 		BufSize();
-		mainServerSocket.writeSocket(bufData, pntBuf+5);
+		mainServerSocket.writeSocket(bufData, pntBuf + BASE_BUFFER_SIZE);
 	}
 	
 	public static void C2S_Payment_Mirenor(int pid, int rkey)
 	{
-		SetCMD(129);
+		SetCMD(CMD.C2S_PAYMENT_MIRENOR);
 		
 		Buf_Set(pid);
 		Buf_Set(rkey);
 		
 		BufSize();
-		mainServerSocket.writeSocket(bufData, pntBuf+5);
+		mainServerSocket.writeSocket(bufData, pntBuf + BASE_BUFFER_SIZE);
 	}
 	
 	public static void SetCMD(byte cmd)
 	{
 		pntBuf = 0;
-		bufData[0] = 181; //protect CMD
+		bufData[0] = CMD.C2S_MARK; //protect CMD
 		bufData[1] = 1;	  //protect CMD
 		bufData[2] = cmd; //CMD
-		pntBuf += 5;
+		pntBuf += BASE_BUFFER_SIZE;
 	}
 	
 	public static int BufSize()
 	{
-		pntBuf -= 5;
+		pntBuf -= BASE_BUFFER_SIZE;
 		bufData[3] = (byte)(pntBuf & 255);
 		bufData[4] = (byte)(pntBuf / 256);
 		return pntBuf;
@@ -571,72 +571,63 @@ public class Net : MonoBehaviour
 	
 	public static void Buf_Set(int data)
 	{
-		byte[] temp = new byte[4];
-		temp = BitConverter.GetBytes(data);
+		byte[] temp = BitConverter.GetBytes(data);
 		for(int i = 0 ; i < 4 ; i++) bufData[pntBuf + i] = temp[i];
 		pntBuf += 4;
 	}
 	
 	public static void Buf_SetUInt(uint data)
 	{
-		byte[] temp = new byte[4];
-		temp = BitConverter.GetBytes(data);
+		byte[] temp = BitConverter.GetBytes(data);
 		for(int i = 0 ; i < 4 ; i++) bufData[pntBuf + i] = temp[i];
 		pntBuf += 4;
 	}
 	
 	public static void Buf_SetShort(short data)
 	{
-		byte[] temp = new byte[2];
-		temp = BitConverter.GetBytes(data);		
+		byte[] temp = BitConverter.GetBytes(data);		
 		for(int i = 0 ; i < 2 ; i++) bufData[pntBuf + i] = temp[i];
 		pntBuf += 2;
 	}
 	
 	public static void Buf_SetUShort(ushort data)
 	{
-		byte[] temp = new byte[2];
-		temp = BitConverter.GetBytes(data);		
+		byte[] temp = BitConverter.GetBytes(data);		
 		for(int i = 0 ; i < 2 ; i++) bufData[pntBuf + i] = temp[i];
 		pntBuf += 2;
 	}
 	
 	public static void Buf_SetULong(ulong data)
 	{
-		byte[] temp = new byte[8];
-		temp = BitConverter.GetBytes(data);		
+		byte[] temp = BitConverter.GetBytes(data);		
 		for(int i = 0 ; i < 8 ; i++) bufData[pntBuf + i] = temp[i];
 		pntBuf += 8;
 	}
 	
 	public static void Buf_SetChar(char data)
 	{
-		byte[] temp = new byte[2];
-		temp = BitConverter.GetBytes(data);
+		byte[] temp = BitConverter.GetBytes(data);
 		bufData[pntBuf] = temp[0];
 		pntBuf ++;
 	}
 	
 	public static void Buf_SetFloat(float data)
 	{
-		byte[] temp = new byte[4];
-		temp = BitConverter.GetBytes(data);
+		byte[] temp = BitConverter.GetBytes(data);
 		for(int i = 0 ; i < 4 ; i++) bufData[pntBuf + i] = temp[i];
 		pntBuf += 4;
 	}
 	
 	public static void Buf_SetBool(bool data)
 	{
-		byte[] temp = new byte[2];
-		temp = BitConverter.GetBytes(data);
+		byte[] temp = BitConverter.GetBytes(data);
 		bufData[pntBuf] = temp[0];
 		pntBuf ++;
 	}
 	
 	public static void Buf_SetString(string data)
 	{
-		byte[] temp = null;
-		temp = System.Text.Encoding.UTF8.GetBytes(data);
+		byte[] temp = System.Text.Encoding.UTF8.GetBytes(data);
 		Array.Copy(temp, 0, bufData,pntBuf, temp.Length);
 		pntBuf += temp.Length;
 		bufData[pntBuf] = 0;

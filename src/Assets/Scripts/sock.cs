@@ -4,15 +4,15 @@ using System.Net.Sockets;
 public class sock
 {
 	public bool socketReady = false;
-	private Socket s;
+	private Socket socket;
 
 	public void setupSocket(string ip, int port)
 	{
 		closeSocket();
-		s = new Socket(SocketType.Stream, ProtocolType.Tcp);
+		socket = new Socket(SocketType.Stream, ProtocolType.Tcp);
 		try
 		{
-			socketReady = s.ConnectAsync(ip, port).Wait(3000);
+			socketReady = socket.ConnectAsync(ip, port).Wait(3000);
 		}
 		catch(Exception)
 		{
@@ -25,7 +25,7 @@ public class sock
 		if(!socketReady) return;
 		try
 		{
-			s.Send(buf, len, SocketFlags.None);
+			socket.Send(buf, len, SocketFlags.None);
 		}
 		catch(Exception)
 		{
@@ -35,15 +35,15 @@ public class sock
 
 	public int readSocket(byte[] buf, int offset, int len)
 	{
-		if(!socketReady || s.Available < len) return 0;
-		for(int n = 0 ; n < len ; ) n += s.Receive(buf, offset + n, len - n, SocketFlags.None);
+		if(!socketReady || socket.Available < len) return 0;
+		for(int n = 0 ; n < len ; ) n += socket.Receive(buf, offset + n, len - n, SocketFlags.None);
 		return len;
 	}
 
 	private void closeSocket()
 	{
 		socketReady = false;
-		if(s != null) s.Close();
-		s = null;
+		if(socket != null) socket.Close();
+		socket = null;
 	}
 }

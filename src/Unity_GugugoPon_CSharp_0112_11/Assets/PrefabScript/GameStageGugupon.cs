@@ -68,30 +68,30 @@ public class GameStageGugupon : MonoBehaviour
 		moveCamera = GameObject.Find("/Main Camera").GetComponent<MoveSmooth>();
 		
 		//物件與位置控制
-		string position = "/UI Root/Camera/Panel/";
-		btnList[Select.PagePrew]     = GameObject.Find(position + "btn_page_prew").GetComponent<UIButton>();
-		btnList[Select.VsAI]         = GameObject.Find(position + "btn_vsAI").GetComponent<UIButton>();
-		btnList[Select.Service]      = GameObject.Find(position + "btn_service").GetComponent<UIButton>();
-		btnList[Select.Shop]         = GameObject.Find(position + "btn_shop").GetComponent<UIButton>();
-		btnList[Select.Rank]         = GameObject.Find(position + "btn_rank").GetComponent<UIButton>();
-		btnList[Select.Option]       = GameObject.Find(position + "btn_option").GetComponent<UIButton>();
-		btnList[Select.PageNext]     = GameObject.Find(position + "btn_page_next").GetComponent<UIButton>();
+		string panelPath = "/UI Root/Camera/Panel/";
+		btnList[Select.PagePrew]     = GameObject.Find(panelPath + "btn_page_prew").GetComponent<UIButton>();
+		btnList[Select.VsAI]         = GameObject.Find(panelPath + "btn_vsAI").GetComponent<UIButton>();
+		btnList[Select.Service]      = GameObject.Find(panelPath + "btn_service").GetComponent<UIButton>();
+		btnList[Select.Shop]         = GameObject.Find(panelPath + "btn_shop").GetComponent<UIButton>();
+		btnList[Select.Rank]         = GameObject.Find(panelPath + "btn_rank").GetComponent<UIButton>();
+		btnList[Select.Option]       = GameObject.Find(panelPath + "btn_option").GetComponent<UIButton>();
+		btnList[Select.PageNext]     = GameObject.Find(panelPath + "btn_page_next").GetComponent<UIButton>();
 		
-		boardWelcome    = GameObject.Find(position + "board_welcome");
-		boardStage   	= GameObject.Find(position + "board_stage");
-		boardNoEnergy   = GameObject.Find(position + "board_noenergy");
-		boardVsAI    	= GameObject.Find(position + "board_vsai");
-		boardService    = GameObject.Find(position + "board_service");
-		boardShop    	= GameObject.Find(position + "board_shop");
-		boardRank    	= GameObject.Find(position + "board_rank");
-		boardOption     = GameObject.Find(position + "board_option");
+		boardWelcome    = GameObject.Find(panelPath + "board_welcome");
+		boardStage   	= GameObject.Find(panelPath + "board_stage");
+		boardNoEnergy   = GameObject.Find(panelPath + "board_noenergy");
+		boardVsAI    	= GameObject.Find(panelPath + "board_vsai");
+		boardService    = GameObject.Find(panelPath + "board_service");
+		boardShop    	= GameObject.Find(panelPath + "board_shop");
+		boardRank    	= GameObject.Find(panelPath + "board_rank");
+		boardOption     = GameObject.Find(panelPath + "board_option");
 		
-		moveMarquee    = GameObject.Find(position + "game_message/marquee").GetComponent<MoveMarquee>();
+		moveMarquee    = GameObject.Find(panelPath + "game_message/marquee").GetComponent<MoveMarquee>();
 		
-		ui_player_energy     = GameObject.Find(position + "player_info/txt_player_energy").GetComponent<UILabel>();
-		ui_player_diamond     = GameObject.Find(position + "player_info/txt_player_diamond").GetComponent<UILabel>();
-		ui_player_score       = GameObject.Find(position + "player_info/txt_player_score").GetComponent<UILabel>();
-		ui_reload_time       = GameObject.Find(position + "player_info/txt_reload_time").GetComponent<UILabel>();
+		ui_player_energy     = GameObject.Find(panelPath + "player_info/txt_player_energy").GetComponent<UILabel>();
+		ui_player_diamond     = GameObject.Find(panelPath + "player_info/txt_player_diamond").GetComponent<UILabel>();
+		ui_player_score       = GameObject.Find(panelPath + "player_info/txt_player_score").GetComponent<UILabel>();
+		ui_reload_time       = GameObject.Find(panelPath + "player_info/txt_reload_time").GetComponent<UILabel>();
 		
 		boardSysMessage    = GameObject.Find("UI Root/Camera/BoardSysMessage");
 		
@@ -472,7 +472,7 @@ public class GameStageGugupon : MonoBehaviour
 			PlayerManager.gameStatus = GameStatus.Map;
 			string message = "进入关卡发生错误(0X"+PlayerManager.netInfo.errorCode.ToString("X")+")";
 			switch(PlayerManager.netInfo.errorCode) {
-			case 48: case 49:
+			case CMD.ERR_LOGIN_CLOSE: case CMD.ERR_STAGE_CLOSE:
 				message = "为了提供给玩家更好的游戏体验，《莎发超人咕咕碰》目前正在进行升级维护中，暂时停止登入与游戏开局，造成不便之处敬请见谅。如有疑问请至微信support_demo01联络客服人员。\n\n《莎发超人》系列游戏制作团队敬上。";
 				break;
 			}
@@ -617,13 +617,13 @@ public class GameStageGugupon : MonoBehaviour
 	
 	void GoPrewArea() {
 		Vector2 targetPos;
-		targetPos = (Vector2)moveCamera.StartTransMove(new Vector2(-19.2f, 0));
+		targetPos = moveCamera.StartTransMove(new Vector2(-19.2f, 0));
 		gameMap.SetEffect(targetPos);
 	}
 	
 	void GoNextArea() {
 		Vector2 targetPos;
-		targetPos = (Vector2)moveCamera.StartTransMove(new Vector2(19.2f, 0));
+		targetPos = moveCamera.StartTransMove(new Vector2(19.2f, 0));
 		gameMap.SetEffect(targetPos);
 	}
 	

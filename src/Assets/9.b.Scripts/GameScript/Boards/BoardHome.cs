@@ -182,11 +182,11 @@ public class BoardHome : MonoBehaviour
                 break;
             default:
                 string message = act;
-                if (act == "S2C_Error" && PlayerManager.netInfo.errorCode == 10)
+                if (act == "S2C_Error" && PlayerManager.netInfo.errorCode == CMD.ERR_VERSION)
                 {
                     message = "版本错误，请下载更新档";
                 }
-                else if (act == "S2C_Error" && PlayerManager.netInfo.errorCode == 48)
+                else if (act == "S2C_Error" && PlayerManager.netInfo.errorCode == CMD.ERR_LOGIN_CLOSE)
                 {
                     message = "为了提供给玩家更好的游戏体验，《示例团队咕咕碰》目前正在进行升级维护中，" +
                         "暂时停止登入与游戏开局，造成不便之处敬请见谅。" +
