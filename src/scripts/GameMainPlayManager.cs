@@ -81,7 +81,7 @@ public class GameMainPlayManager : MonoBehaviour
 		string prefix = "/UI Root/Camera/panel/";
 		ubQuit = GameObject.Find(prefix + "btn_game_quit").GetComponent<UIButton>();
 		ubUndo = GameObject.Find(prefix + "btn_undo").GetComponent<UIButton>();
-		NGUITools.SetActive(ubUndo.transform.gameObject, false);
+		NGUITools.SetActive(ubUndo.gameObject, false);
 		txt_anykey = GameObject.Find(prefix + "txt_anykey");
 		
 		board_battle1_player = GameObject.Find(prefix + "ui_stage/board_player");
@@ -220,10 +220,10 @@ public class GameMainPlayManager : MonoBehaviour
 	
 	private void UITextFlash()
 	{
-		float tempTime = Time.time - baseTime;
-		if(tempTime < showTime)
+		float elapsed = Time.time - baseTime;
+		if(elapsed < showTime)
 			NGUITools.SetActive(txt_anykey, true);
-		else if (tempTime < hideTime)
+		else if (elapsed < hideTime)
 			NGUITools.SetActive(txt_anykey, false);
 		else
 			baseTime = Time.time;
@@ -549,7 +549,7 @@ public class GameMainPlayManager : MonoBehaviour
 			playLoseResult.Play(ShowUndoSureMessage);
 			break;
 		case PlayMode.VsAI:
-			playLoseResult.Play(OpenAkyKey);
+			playLoseResult.Play(OpenAnyKey);
 			break;
 		}
 	}
@@ -566,10 +566,10 @@ public class GameMainPlayManager : MonoBehaviour
 		}
 		else if (PlayerManager.playMode == PlayMode.VsAI)
 		{
-			int id = PlayerManager.netInfo.aiLevel;
-			if (id >= 0 && id <= 2)
+			int aiLevel = PlayerManager.netInfo.aiLevel;
+			if (aiLevel >= 0 && aiLevel <= 2)
 			{
-				earnEnergy = BoardVsAI.earnEnergyList[id];
+				earnEnergy = BoardVsAI.earnEnergyList[aiLevel];
 			}
 		}
 		
@@ -577,7 +577,7 @@ public class GameMainPlayManager : MonoBehaviour
 	}
 	
 	
-	private void OpenAkyKey()
+	private void OpenAnyKey()
 	{
 		isWaitAnyKey = true;
 	}

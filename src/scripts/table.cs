@@ -229,25 +229,25 @@ public class table : MonoBehaviour
 					return;
 				}
 				//-----
-				int oldKeyPos = keySelectPos;
+				int newKeyPos = keySelectPos;
 				if (dir.y > 0) {
-					oldKeyPos -= tableNCol;
+					newKeyPos -= tableNCol;
 				} else if (dir.y < 0) {
-					oldKeyPos += tableNCol;
+					newKeyPos += tableNCol;
 				}
 				if (dir.x > 0) {
-					oldKeyPos++;
-					if (oldKeyPos % tableNCol == 0) {
-						oldKeyPos--;
+					newKeyPos++;
+					if (newKeyPos % tableNCol == 0) {
+						newKeyPos--;
 					}
 				} else if (dir.x < 0) {
-					oldKeyPos--;
-					if ((oldKeyPos + tableNCol) % tableNCol == tableNCol - 1) {
-						oldKeyPos++;
+					newKeyPos--;
+					if ((newKeyPos + tableNCol) % tableNCol == tableNCol - 1) {
+						newKeyPos++;
 					}
 				}
-				if (oldKeyPos >= 0 && oldKeyPos < tableNRow * tableNCol) {
-					keySelectPos = oldKeyPos;
+				if (newKeyPos >= 0 && newKeyPos < tableNRow * tableNCol) {
+					keySelectPos = newKeyPos;
 				}
 				//-----
 				cursorPos = Camera.main.WorldToScreenPoint(boardPcePos[keySelectPos]);
@@ -270,16 +270,16 @@ public class table : MonoBehaviour
 		tableCursor.GetComponent<MoveSmooth>().StartMove(Camera.main.ScreenToWorldPoint(cursorPos));
 
 		Collider2D hitHex = Physics2D.OverlapPoint(Camera.main.ScreenToWorldPoint(cursorPos));
-		int oldPos = EMPTY;
+		int hitPos = EMPTY;
 		if (hitHex != null) {
-			oldPos = findPosByObj(hitHex.transform.gameObject);
-			keySelectPos = oldPos;
+			hitPos = findPosByObj(hitHex.transform.gameObject);
+			keySelectPos = hitPos;
 		}
 
 		//-----
 		if (!MyInput.IsBtnUp() && !MyInput.GetOkByKey()) {
-			if (oldPos != EMPTY) {
-				PutLine(LineName.LineSelect, Pos2World.Pos2Fixpos(oldPos), 0, 2);
+			if (hitPos != EMPTY) {
+				PutLine(LineName.LineSelect, Pos2World.Pos2Fixpos(hitPos), 0, 2);
 			} else {
 				deleteViewLine(0);
 			}
@@ -288,7 +288,7 @@ public class table : MonoBehaviour
 		deleteViewLine(0);
 
 		//-----
-		if (oldPos == EMPTY) {
+		if (hitPos == EMPTY) {
 			if (selectPos != EMPTY) {
 				gameMainPlayManager.PlaySound(SoundID.GameSelectCancel);
 				deleteSelectLine(0);
@@ -300,23 +300,23 @@ public class table : MonoBehaviour
 		//-----
 		if (selectPos == EMPTY) {
 			gameMainPlayManager.PlaySound(SoundID.GameSelect);
-			PutLine(LineName.LineSelect, Pos2World.Pos2Fixpos(oldPos), 0, 1);
-			selectPos = oldPos;
+			PutLine(LineName.LineSelect, Pos2World.Pos2Fixpos(hitPos), 0, 1);
+			selectPos = hitPos;
 			return;
 		}
 
 		//-----
-		if (!boardTool.checkIsAbleDel(selectPos, oldPos)) {
-			if (boardTool.IsMaybeDel(selectPos, oldPos)) {
+		if (!boardTool.checkIsAbleDel(selectPos, hitPos)) {
+			if (boardTool.IsMaybeDel(selectPos, hitPos)) {
 				gameMainPlayManager.PlaySound(SoundID.GameSelectCancel);
-				pce_objs[oldPos].GetComponent<MoveShake>().Play();
+				pce_objs[hitPos].GetComponent<MoveShake>().Play();
 				pce_objs[selectPos].GetComponent<MoveShake>().Play();
 			} else {
 				gameMainPlayManager.PlaySound(SoundID.GameSelect);
 			}
 			deleteSelectLine(0);
-			PutLine(LineName.LineSelect, Pos2World.Pos2Fixpos(oldPos), 0, 1);
-			selectPos = oldPos;
+			PutLine(LineName.LineSelect, Pos2World.Pos2Fixpos(hitPos), 0, 1);
+			selectPos = hitPos;
 			return;
 		}
 
@@ -325,8 +325,8 @@ public class table : MonoBehaviour
 		boardTool.GetDelPathData(ref pathData);
 		DrawLineNew(pathData, 0);
 		deleteSelectLine(0);
-		OnDelPce(oldPos, 0);
-		GoDeletePce(selectPos, oldPos);
+		OnDelPce(hitPos, 0);
+		GoDeletePce(selectPos, hitPos);
 		selectPos = EMPTY;
 	}
 
@@ -605,8 +605,8 @@ public class table : MonoBehaviour
 		PutLine(lineId, fixPos, playerID, 0);
 	}
 
-	// isSelect 0=line 1=select 2=view
-	private void PutLine(LineName lineId, int fixPos, int playerID, int isSelect)
+	// lineMode 0=line 1=select 2=view
+	private void PutLine(LineName lineId, int fixPos, int playerID, int lineMode)
 	{
 		if (fixPos < 0 || fixPos >= (tableNCol + 2) * (tableNRow + 2)) {
 			return;
@@ -616,25 +616,24 @@ public class table : MonoBehaviour
 		}
 		int line_obj_index = fixPos;
 		if (playerID == 1) {
-			lineId += 7; // 2P lines index
+			lineId += (int)LineName.Line2PVertical; // 2P lines index
 			line_obj_index += (tableNCol + 2) * (tableNRow + 2);
 		}
-		Vector3 fixPosPce = boardPceFixPos[fixPos];
-		GameObject goLine = (GameObject)Instantiate(LinesObject[(int)lineId], fixPosPce, transform.rotation);
+		GameObject goLine = (GameObject)Instantiate(LinesObject[(int)lineId], boardPceFixPos[fixPos], transform.rotation);
 		goLine.GetComponent<Renderer>().sortingOrder = 999 - playerID;
 		goLine.transform.localScale = new Vector3(1.441f, 1.245f, 1);
 		goLine.transform.parent = transform;
-		if (isSelect == 1) { // Select line
+		if (lineMode == 1) { // Select line
 			if(selectLine[playerID] != null) {
 				Destroy(selectLine[playerID]);
 			}
 			selectLine[playerID] = goLine;
-		} else if(isSelect == 0) { // Clear line
+		} else if(lineMode == 0) { // Clear line
 			if(line_objs[line_obj_index] != null) {
 				Destroy(line_objs[line_obj_index]);
 			}
 			line_objs[line_obj_index] = goLine;
-		} else if (isSelect == 2) { // View line
+		} else if (lineMode == 2) { // View line
 			if (viewLine[playerID] != null) {
 				Destroy(viewLine[playerID]);
 			}
@@ -675,7 +674,7 @@ public class table : MonoBehaviour
 	{
 		int length = 0;
 		for (int i = 0; i < posList.Length; i++) {
-			if (posList[i] != -1) {
+			if (posList[i] != EMPTY) {
 				length++;
 			} else {
 				break;
@@ -688,14 +687,14 @@ public class table : MonoBehaviour
 		PutLine(LineName.LineSelect, posList[0], playerID);
 		PutLine(LineName.LineSelect, posList[length - 1], playerID);
 		// convert fixpos index to transform info
-		Vector2[] tmpList = new Vector2[length];
+		Vector2[] pathPoints = new Vector2[length];
 		for (int i = 0; i < length; i++) {
-			tmpList[i] = boardPceFixPos[posList[i]];
+			pathPoints[i] = boardPceFixPos[posList[i]];
 		}
-		tmpList[0] += (tmpList[1] - tmpList[0]).normalized * drawClearLine[playerID].unitLength;
-		tmpList[length - 1] += (tmpList[length - 2] - tmpList[length - 1]).normalized * drawClearLine[playerID].unitLength;
+		pathPoints[0] += (pathPoints[1] - pathPoints[0]).normalized * drawClearLine[playerID].unitLength;
+		pathPoints[length - 1] += (pathPoints[length - 2] - pathPoints[length - 1]).normalized * drawClearLine[playerID].unitLength;
 		// go draw
-		drawClearLine[playerID].Draw(tmpList, () => { DelLine(playerID); });
+		drawClearLine[playerID].Draw(pathPoints, () => { DelLine(playerID); });
 	}
 
 	// not used
@@ -703,7 +702,7 @@ public class table : MonoBehaviour
 	{
 		int length = 0;
 		for (int i = 0; i < posList.Length; i++) {
-			if (posList[i] != -1) {
+			if (posList[i] != EMPTY) {
 				length++;
 			} else {
 				break;
@@ -770,9 +769,9 @@ public class table : MonoBehaviour
 			Destroy(pce_objs[pcePos]);
 		}
 
-		Vector3 postion = boardPcePos[pcePos];
+		Vector3 position = boardPcePos[pcePos];
 		if (boardTool.isMajon(pceId)) {
-			GameObject PceMahjon = (GameObject)Instantiate(PceFace[pceId], postion, transform.rotation);
+			GameObject PceMahjon = (GameObject)Instantiate(PceFace[pceId], position, transform.rotation);
 			PceMahjon.transform.localScale = new Vector3(0.8f, 0.8f, 0.8f);
 			PceMahjon.GetComponent<Renderer>().sortingOrder = Pos2World.SortOrder(pcePos) * 2;
 			PceMahjon.transform.parent = transform;
@@ -782,7 +781,7 @@ public class table : MonoBehaviour
 			pce_objs[pcePos] = PceMahjon;
 			boardTool.SetData(pcePos, pceId);
 		} else if (boardTool.IsIdStone(pceId)) {
-			GameObject PceStoneC = (GameObject)Instantiate(PceStone, postion, transform.rotation);
+			GameObject PceStoneC = (GameObject)Instantiate(PceStone, position, transform.rotation);
 			PceStoneC.transform.localScale = new Vector3(1, 1, 1);
 			PceStoneC.GetComponent<Renderer>().sortingOrder = ((pcePos % tableNCol) >= (tableNCol / 2)) ? ((pcePos ^ 7) * 2) : (pcePos * 2);
 			PceStoneC.GetComponent<Renderer>().sortingLayerName = "Default";
@@ -791,7 +790,7 @@ public class table : MonoBehaviour
 			pce_objs[pcePos] = PceStoneC;
 			boardTool.SetData(pcePos, pceId);
 		} else if (boardTool.IsIdFire(pceId)) {
-			GameObject PceFireC = (GameObject)Instantiate(PceFire, postion, transform.rotation);
+			GameObject PceFireC = (GameObject)Instantiate(PceFire, position, transform.rotation);
 			PceFireC.transform.localScale = new Vector3(1, 1, 1);
 			PceFireC.GetComponent<Renderer>().sortingOrder = ((pcePos % tableNCol) >= (tableNCol / 2)) ? ((pcePos ^ 7) * 2) : (pcePos * 2);
 			PceFireC.transform.parent = transform;
@@ -801,7 +800,7 @@ public class table : MonoBehaviour
 			pce_objs[pcePos] = PceFireC;
 			boardTool.SetData(pcePos, pceId);
 		} else if (boardTool.IsIdBomb(pceId)) {
-			GameObject PceBombC = (GameObject)Instantiate(PceBomb, postion, transform.rotation);
+			GameObject PceBombC = (GameObject)Instantiate(PceBomb, position, transform.rotation);
 			PceBombC.transform.localScale = new Vector3(1, 1, 1);
 			PceBombC.GetComponent<Renderer>().sortingOrder = ((pcePos % tableNCol) >= (tableNCol / 2)) ? ((pcePos ^ 7) * 2) : (pcePos * 2);
 			PceBombC.transform.parent = transform;

@@ -10,15 +10,15 @@ public class MyInput
 
 	static public Vector2 GetDelayArrowKeyName()
 	{
-		var vertical = Input.GetAxisRaw("Horizontal");
-		var horizontal = Input.GetAxisRaw("Vertical");
+		var hor = Input.GetAxisRaw("Horizontal");
+		var ver = Input.GetAxisRaw("Vertical");
 
-		horizontal = horizontal > 0.4f ? 1 : horizontal < -0.4f ? -1 : 0;
-		vertical = vertical > 0.4f ? 1 : vertical < -0.4f ? -1 : 0;
+		ver = ver > 0.4f ? 1 : ver < -0.4f ? -1 : 0;
+		hor = hor > 0.4f ? 1 : hor < -0.4f ? -1 : 0;
 
-		var newKeyVector = new Vector2(vertical,horizontal);
+		var newKeyVector = new Vector2(hor,ver);
 
-		if(vertical != 0 || horizontal != 0)
+		if(hor != 0 || ver != 0)
 		{
 			if(newKeyVector != preKeyVector || nextKeyTime == 0.0f || Time.time >= nextKeyTime )
 			{

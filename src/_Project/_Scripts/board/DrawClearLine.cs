@@ -27,13 +27,13 @@ public class DrawClearLine : MonoBehaviour {
 	private float zRotate;
 
 	private int len;
-	private int i;
+	private int segmentIndex;
 	private int count;
 	private bool startDraw;
 
 	private Vector2 nowPoint;
-	private Vector2[] tempPoints;
-	private Vector2 add;
+	private Vector2[] pathPoints;
+	private Vector2 step;
 
 	private System.Action OnPlayEnd;
 
@@ -51,19 +51,19 @@ public class DrawClearLine : MonoBehaviour {
 				line.transform.Rotate (0, 0, zRotate);
 				onBoardLineObjs.Add(line);
 				nowPos += unitLength;
-				nowPoint += add;
+				nowPoint += step;
 				count++;
 
 				if (count == totalmove) {		
 					AudioSource.PlayClipAtPoint (sound[1], new Vector3 (0, 0));
-					i++;
+					segmentIndex++;
 					startDraw = false; //ループ終了
 					count = 0;
-					Draw (tempPoints);
+					Draw (pathPoints);
 				}
 			
-				if (len - 1 == i && len > 2) {
-					i = 0;
+				if (len - 1 == segmentIndex && len > 2) {
+					segmentIndex = 0;
 					StartCoroutine (waitDelLine ());
 				}
 			}
@@ -80,17 +80,17 @@ public class DrawClearLine : MonoBehaviour {
 	public void Draw (Vector2[] points, System.Action callback)
 	{
 		OnPlayEnd = callback;
-		i = count = 0;
+		segmentIndex = count = 0;
 		AudioSource.PlayClipAtPoint (sound[0], new Vector3 (0, 0));
 		Draw (points);
 	}
 
 	private void Draw (Vector2[] points)
 	{
-		tempPoints = points;
+		pathPoints = points;
 		len = points.Length;
 
-		if (len == 2 && i == 0)
+		if (len == 2 && segmentIndex == 0)
 			StartCoroutine (waitDelLine ());
 
 		if (len < 2) {
@@ -98,29 +98,29 @@ public class DrawClearLine : MonoBehaviour {
 			return;
 		}
 
-		if (i == len - 1)
+		if (segmentIndex == len - 1)
 			return;
 
-		Vector2 dist = points [i + 1] - points [i];
-		totalDist = Vector2.Distance (points [i + 1], points [i]);
+		Vector2 direction = points [segmentIndex + 1] - points [segmentIndex];
+		totalDist = Vector2.Distance (points [segmentIndex + 1], points [segmentIndex]);
 		totalmove = (int)(totalDist / unitLength);
 
-		if (dist.x > 0) {
-			add = new Vector2 (unitLength, 0);
+		if (direction.x > 0) {
+			step = new Vector2 (unitLength, 0);
 			zRotate = 0;
-		} else if (dist.x < 0) {
-			add = new Vector2 (-unitLength, 0);
+		} else if (direction.x < 0) {
+			step = new Vector2 (-unitLength, 0);
 			zRotate = 0;
-		} else if (dist.y > 0) {
-			add = new Vector2 (0, unitLength);
+		} else if (direction.y > 0) {
+			step = new Vector2 (0, unitLength);
 			zRotate = 90;
-		} else if (dist.y < 0) {
-			add = new Vector2 (0, -unitLength);
+		} else if (direction.y < 0) {
+			step = new Vector2 (0, -unitLength);
 			zRotate = 90;
 		}
 		
 		nowPos = 0;
-		nowPoint = points [i] + add / 2;  //始点はpoint1+radius		
+		nowPoint = points [segmentIndex] + step / 2;  //始点はpoint1+radius		
 		lastTime = Time.time;
 		startDraw = true; //ループ開始
 	}
