@@ -73,9 +73,9 @@ public class GameMap : MonoBehaviour
     {
 		for (int i = 1; i <= totalArea; i++)
 		{
-			bool coll = pos.x > (i - 1.5f) * 19.2f && pos.x < (i - 0.5f) * 19.2f;
-			NGUITools.SetActive(mapAnimList[i], coll);
-			NGUITools.SetActive(mapFogAnimList[i], coll && i > newPlayArea);
+			bool inArea = pos.x > (i - 1.5f) * 19.2f && pos.x < (i - 0.5f) * 19.2f;
+			NGUITools.SetActive(mapAnimList[i], inArea);
+			NGUITools.SetActive(mapFogAnimList[i], inArea && i > newPlayArea);
 		}
 	}
 	
@@ -157,8 +157,7 @@ public class GameMap : MonoBehaviour
 	public Vector2 GetStageWorldPos(int numStage)
 	{
 		if (!stageObjList.ContainsKey(numStage)) numStage = StageStruct.totalNumStage;
-		StageObj stop = stageObjList[numStage];
-		return stop.GetGameObject().transform.position;
+		return stageObjList[numStage].GetGameObject().transform.position;
 	}
 	
 	GameObject FindStageObject(string name)

@@ -68,10 +68,10 @@ public class PlayAnimatCombo : MonoBehaviour
 	// 播放動作
 	private void MoveShowOut()
 	{
-		float realtime = Time.time;
-		if(realtime < endTime)
+		float now = Time.time;
+		if(now < endTime)
 		{
-			float percent = (endTime - realtime)/(endTime-beginTime);
+			float percent = (endTime - now)/(endTime-beginTime);
 			float scale = 2f-percent;
 			playOpenOuter.transform.localScale = new Vector3(scale,scale,scale);
 			playOpenOuter.renderer.material.color = new Color(1,1,1,percent);
@@ -90,10 +90,10 @@ public class PlayAnimatCombo : MonoBehaviour
 	// 播放動作
 	private void MoveBaseAlpha()
 	{
-		float realtime = Time.time;
-		if(realtime < endTime)
+		float now = Time.time;
+		if(now < endTime)
 		{
-			float percent = (endTime - realtime)/(endTime-beginTime);
+			float percent = (endTime - now)/(endTime-beginTime);
 			playBase.renderer.material.color = new Color(1,1,1,percent);
 		}
 		else 

@@ -10,30 +10,30 @@ public class losePlayResult : MonoBehaviour {
 	public GameObject girl;
 	public GameObject world;
 	public GameObject blackView;
-	private GameObject yelloLineB;
-	private GameObject girlB;
-	private GameObject worldB;
-	private GameObject blackViewB;
+	private GameObject yelloLineClone;
+	private GameObject girlClone;
+	private GameObject worldClone;
+	private GameObject blackViewClone;
 	public float delayTime;
 	public float moveSpeed;
 	public float shakeSpeed;
 	public Font font;
 
 
-	private float lastTIme;
+	private float lastTime;
 	private float currentTime;
 	
 	private int lineScale = 6;
-	private int reSizeY;
-	private float reSizeG = 1f;
-	private float reSizeW = 1f;
+	private int lineEndScale;
+	private float girlScale = 1f;
+	private float worldScale = 1f;
 	private bool lineScaleChange;
 	private bool girlMove;
 	private bool girlShake;
 
 	private int count = 1;
 	private int leftRight = 1;
-	private Vector2 targetpos;
+	private Vector2 shakePivot;
 
 	public AudioClip[] sound;
 
@@ -64,21 +64,20 @@ public class losePlayResult : MonoBehaviour {
 
 	void showYelloLine()
 	{
-		Vector3 temp = new Vector3(0,-0.5f,-1.5f);
-		yelloLineB = (GameObject)Instantiate(yelloLine,temp,transform.rotation);
-		yelloLineB.transform.localScale = new Vector2(6,6);
+		yelloLineClone = (GameObject)Instantiate(yelloLine,new Vector3(0,-0.5f,-1.5f),transform.rotation);
+		yelloLineClone.transform.localScale = new Vector2(6,6);
 		lineScaleChange = true;
 	}
 
 	void changeLineScale()
 	{
-		yelloLineB.transform.localScale = new Vector2(lineScale,lineScale);
+		yelloLineClone.transform.localScale = new Vector2(lineScale,lineScale);
 		--lineScale;
-		if (lineScale == reSizeY)
+		if (lineScale == lineEndScale)
 		{
 			lineScale = 6;
 			girlMove = true;
-			lastTIme = Time.time;
+			lastTime = Time.time;
 			audioManager.PlaySound(SoundID.GameEndBoom);
 			lineScaleChange = false;
 		}
@@ -86,27 +85,26 @@ public class losePlayResult : MonoBehaviour {
 
 	void showGirl()
 	{
-		Vector3 temp = new Vector3(5.5f,-11,-2f);
-		girlB = (GameObject)Instantiate(girl,temp,transform.rotation);
-		girlB.transform.localScale = new Vector2(reSizeG,reSizeG);
+		girlClone = (GameObject)Instantiate(girl,new Vector3(5.5f,-11,-2f),transform.rotation);
+		girlClone.transform.localScale = new Vector2(girlScale,girlScale);
 	}
 
 	void upMove()
 	{
 		currentTime = Time.time;
-		if(currentTime-lastTIme>0.5f)
+		if(currentTime-lastTime>0.5f)
 		{
-			int switch1 = 1;
-			girlB.transform.position += Vector3.up * Time.deltaTime * moveSpeed * switch1;
-			if(girlB.transform.position.y > -2)
+			int moving = 1;
+			girlClone.transform.position += Vector3.up * Time.deltaTime * moveSpeed * moving;
+			if(girlClone.transform.position.y > -2)
 			{
-				switch1 = 0;
+				moving = 0;
 				audioManager.PlayMusic(BGMID.GameLose);
 			}
-			if(switch1 == 0)
+			if(moving == 0)
 			{
 				girlMove = false;
-				targetpos = new Vector2(girlB.transform.position.x-1f, girlB.transform.position.y-3);
+				shakePivot = new Vector2(girlClone.transform.position.x-1f, girlClone.transform.position.y-3);
 				girlShake = true;
 			}
 
@@ -117,46 +115,46 @@ public class losePlayResult : MonoBehaviour {
 		switch(count)
 		{
 		case 1:
-			girlB.transform.RotateAround(targetpos,Vector3.forward,Time.deltaTime*shakeSpeed*leftRight);
-			if(girlB.transform.rotation.z>0.2f)
+			girlClone.transform.RotateAround(shakePivot,Vector3.forward,Time.deltaTime*shakeSpeed*leftRight);
+			if(girlClone.transform.rotation.z>0.2f)
 			{
-				lastTIme = currentTime;
+				lastTime = currentTime;
 				count = 2;
 				leftRight = -1;
 			}
 			break;
 		case 2:
-			girlB.transform.RotateAround(targetpos,Vector3.forward,Time.deltaTime*shakeSpeed*leftRight);
-			if(girlB.transform.rotation.z< -0.12f)
+			girlClone.transform.RotateAround(shakePivot,Vector3.forward,Time.deltaTime*shakeSpeed*leftRight);
+			if(girlClone.transform.rotation.z< -0.12f)
 			{
-				lastTIme = currentTime;
+				lastTime = currentTime;
 				count = 3;
 				leftRight = 1;
 			}
 			break;
 		case 3:
-			girlB.transform.RotateAround(targetpos,Vector3.forward,Time.deltaTime*shakeSpeed*leftRight);
-			if(girlB.transform.rotation.z>0.1f)
+			girlClone.transform.RotateAround(shakePivot,Vector3.forward,Time.deltaTime*shakeSpeed*leftRight);
+			if(girlClone.transform.rotation.z>0.1f)
 			{
-				lastTIme = currentTime;
+				lastTime = currentTime;
 				count = 4;
 				leftRight = -1;
 			}
 			break;
 		case 4:
-			girlB.transform.RotateAround(targetpos,Vector3.forward,Time.deltaTime*shakeSpeed*leftRight);
-			if(girlB.transform.rotation.z< -0.05f)
+			girlClone.transform.RotateAround(shakePivot,Vector3.forward,Time.deltaTime*shakeSpeed*leftRight);
+			if(girlClone.transform.rotation.z< -0.05f)
 			{
-				lastTIme = currentTime;
+				lastTime = currentTime;
 				count = 5;
 				leftRight = 1;
 			}
 			break;
 		case 5:
-			girlB.transform.RotateAround(targetpos,Vector3.forward,Time.deltaTime*shakeSpeed*leftRight);
-			if(girlB.transform.rotation.z>0)
+			girlClone.transform.RotateAround(shakePivot,Vector3.forward,Time.deltaTime*shakeSpeed*leftRight);
+			if(girlClone.transform.rotation.z>0)
 			{
-				lastTIme = currentTime;
+				lastTime = currentTime;
 				count = 1;
 				leftRight = 1;
 				girlShake = false;
@@ -170,16 +168,14 @@ public class losePlayResult : MonoBehaviour {
 
 	void showWord()
 	{
-		Vector3 temp = new Vector3(3f,2.5f,-2.5f);
-		worldB = (GameObject)Instantiate(world,temp,transform.rotation);
-		worldB.transform.localScale = new Vector2(reSizeW,reSizeW);
+		worldClone = (GameObject)Instantiate(world,new Vector3(3f,2.5f,-2.5f),transform.rotation);
+		worldClone.transform.localScale = new Vector2(worldScale,worldScale);
 	}
 
 	void background()
 	{
-		Vector3 temp = new Vector3(0.5f,0.5f,-1f);
-		blackViewB = (GameObject)Instantiate(blackView,temp,transform.rotation);
-		blackViewB.transform.localScale = new Vector2(1.5f,1.5f);
+		blackViewClone = (GameObject)Instantiate(blackView,new Vector3(0.5f,0.5f,-1f),transform.rotation);
+		blackViewClone.transform.localScale = new Vector2(1.5f,1.5f);
 		StartCoroutine(wait());
 	}
 
@@ -193,10 +189,10 @@ public class losePlayResult : MonoBehaviour {
 	private IEnumerator delay()
 	{
 		yield return new WaitForSeconds(delayTime);
-		Destroy(yelloLineB);
-		Destroy(girlB);
-		Destroy (worldB);
-		Destroy (blackViewB);
+		Destroy(yelloLineClone);
+		Destroy(girlClone);
+		Destroy (worldClone);
+		Destroy (blackViewClone);
 		if(OnPlayEnd!=null)		OnPlayEnd();
 	}
 }

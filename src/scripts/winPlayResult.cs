@@ -20,10 +20,10 @@ public class winPlayResult : MonoBehaviour {
 	private GameObject winJpgClone;
 	private GameObject boyClone;
 	private GameObject blackViewClone;
-	private Vector2 targetpos;
+	private Vector2 shakePivot;
 	private float lastTime;
 	private float currentTime;
-	private int resize = 6;
+	private int winJpgScale = 6;
 	private bool startChange;
 	private bool startMove;
 	private bool startShake;
@@ -47,7 +47,7 @@ public class winPlayResult : MonoBehaviour {
 
 
 
-		if(startChange == true)			change();
+		if(startChange == true)			changeWinJpgScale();
 		else if(startMove == true)		moveUp();
 		else if(startShake == true)		shake();
 		else if(showBlack == true)		creatBlack();
@@ -63,21 +63,21 @@ public class winPlayResult : MonoBehaviour {
 	void creatWinJpg()
 	{
 		winJpgClone = (GameObject)Instantiate(winJpg,new Vector3(0,0,-2),transform.rotation);
-		winJpgClone.transform.localScale = new Vector2(resize,resize);
+		winJpgClone.transform.localScale = new Vector2(winJpgScale,winJpgScale);
 		startChange = true;
 	}
 
-	void change()
+	void changeWinJpgScale()
 	{
-		if(resize>1)
+		if(winJpgScale>1)
 		{
-			--resize;
-			winJpgClone.transform.localScale = new Vector2(resize,resize);
+			--winJpgScale;
+			winJpgClone.transform.localScale = new Vector2(winJpgScale,winJpgScale);
 			winJpgClone.transform.position = new Vector3(-2,0.5f,-1.5f);
 		}
-				if( resize==1)
+				if( winJpgScale==1)
 				{
-					resize = 6;
+					winJpgScale = 6;
 					audioManager.PlaySound(SoundID.GameEndBoom);
 					lastTime = Time.time;
 					startMove = true;
@@ -93,7 +93,7 @@ public class winPlayResult : MonoBehaviour {
 			boyClone.transform.position += Vector3.up * Time.deltaTime * moveSpeed;
 			if(boyClone.transform.position.y > -3)
 			{
-				targetpos = new Vector2(boyClone.transform.position.x,boyClone.transform.position.y-2.5f);
+				shakePivot = new Vector2(boyClone.transform.position.x,boyClone.transform.position.y-2.5f);
 				startShake = true;
 				startMove = false;
 			}
@@ -104,7 +104,7 @@ public class winPlayResult : MonoBehaviour {
 		switch(count)
 		{
 		case 1:
-			boyClone.transform.RotateAround(targetpos,Vector3.forward,Time.deltaTime*shakeSpeed*leftRight);
+			boyClone.transform.RotateAround(shakePivot,Vector3.forward,Time.deltaTime*shakeSpeed*leftRight);
 			if(boyClone.transform.rotation.z>0.2f)
 			{
 				lastTime = currentTime;
@@ -113,7 +113,7 @@ public class winPlayResult : MonoBehaviour {
 			}
 			break;
 		case 2:
-			boyClone.transform.RotateAround(targetpos,Vector3.forward,Time.deltaTime*shakeSpeed*leftRight);
+			boyClone.transform.RotateAround(shakePivot,Vector3.forward,Time.deltaTime*shakeSpeed*leftRight);
 			if(boyClone.transform.rotation.z< -0.12f)
 			{
 				lastTime = currentTime;
@@ -122,7 +122,7 @@ public class winPlayResult : MonoBehaviour {
 			}
 			break;
 		case 3:
-			boyClone.transform.RotateAround(targetpos,Vector3.forward,Time.deltaTime*shakeSpeed*leftRight);
+			boyClone.transform.RotateAround(shakePivot,Vector3.forward,Time.deltaTime*shakeSpeed*leftRight);
 			if(boyClone.transform.rotation.z>0.1f)
 			{
 				lastTime = currentTime;
@@ -131,7 +131,7 @@ public class winPlayResult : MonoBehaviour {
 			}
 			break;
 		case 4:
-			boyClone.transform.RotateAround(targetpos,Vector3.forward,Time.deltaTime*shakeSpeed*leftRight);
+			boyClone.transform.RotateAround(shakePivot,Vector3.forward,Time.deltaTime*shakeSpeed*leftRight);
 			if(boyClone.transform.rotation.z< -0.05f)
 			{
 				lastTime = currentTime;
@@ -140,7 +140,7 @@ public class winPlayResult : MonoBehaviour {
 			}
 			break;
 		case 5:
-			boyClone.transform.RotateAround(targetpos,Vector3.forward,Time.deltaTime*shakeSpeed*leftRight);
+			boyClone.transform.RotateAround(shakePivot,Vector3.forward,Time.deltaTime*shakeSpeed*leftRight);
 			if(boyClone.transform.rotation.z>0)
 			{
 				audioManager.PlayMusic(BGMID.GameWin);
