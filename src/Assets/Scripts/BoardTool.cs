@@ -28,12 +28,12 @@ public class BoardTool : MonoBehaviour {
 	private int historyLength = 0;
 
 	public int GetScoreByHistory() {
-		int _Score = 0;
-		return GetScoreByHistory(ref _Score);
+		int numCombo = 0;
+		return GetScoreByHistory(ref numCombo);
 	}
 
 	public int GetScoreByHistory(ref int numCombo) {
-		int _Score = 0;
+		int score = 0;
 		int comboPceId = -1;
 		int curCombo = -1;
 		int earnBonus = 0;
@@ -62,10 +62,10 @@ public class BoardTool : MonoBehaviour {
 				earnBonus = 0;
 			}
 			comboPceId = curCombo;
-			_Score += step * (1 << earnBonus);
+			score += step * (1 << earnBonus);
 		}
 		numCombo = earnBonus + 1;
-		return _Score;
+		return score;
 	}
 
 	public void SaveHistory(int pos) {
@@ -88,15 +88,15 @@ public class BoardTool : MonoBehaviour {
 
 	public PlayNode[] UndoOneStep() {
 		List<PlayNode> nodes = new List<PlayNode>();
-		int stepMask = 0;
+		int nonStoneCount = 0;
 		while (true) {
 			PlayNode node = UndoOnePce();
 			if (node == null)
 				break;
 			nodes.Add(node);
 			if (node.pce != PCE_STONE)
-				stepMask++;
-			if (stepMask == 2)
+				nonStoneCount++;
+			if (nonStoneCount == 2)
 				break;
 		}
 		return nodes.ToArray();
@@ -170,9 +170,9 @@ public class BoardTool : MonoBehaviour {
 				searchTable[i * (tableNCol + 2) + j] = i == 0 || i == tableNRow + 1 || j == 0 || j == tableNCol + 1 ? EMPTY : GetData((i - 1) * (tableNCol) + j - 1);
 			}
 		}
-		int posA_ = (posA / tableNCol + 1) * (tableNCol + 2) + posA % tableNCol + 1;
-		int posB_ = (posB / tableNCol + 1) * (tableNCol + 2) + posB % tableNCol + 1;
-		return this.searchIsPathOk(ref searchTable, posA_, posB_, 2, -1);
+		int searchPosA = (posA / tableNCol + 1) * (tableNCol + 2) + posA % tableNCol + 1;
+		int searchPosB = (posB / tableNCol + 1) * (tableNCol + 2) + posB % tableNCol + 1;
+		return this.searchIsPathOk(ref searchTable, searchPosA, searchPosB, 2, -1);
 	}
 
 	private bool searchIsPathOk(ref int[] searchTable, int posA, int posB, int countTruns, int prewDir) {
@@ -306,21 +306,21 @@ public class BoardTool : MonoBehaviour {
 
 	int nodeCounter;
 	float timeLimit = 10;
-	float timeTmp;
+	float searchStartTime;
 
 	public int[] SearchSolutions() {
 		List<int> result = new List<int>();
 		nodeCounter = 0;
-		timeTmp = Time.realtimeSinceStartup;
+		searchStartTime = Time.realtimeSinceStartup;
 		int[] backUpPceData = new int[tablePceData.Length];
 		Array.Copy(tablePceData, backUpPceData, tablePceData.Length);
 		int[] ans = SearchSolutionInNowBoard();
 		Array.Copy(backUpPceData, tablePceData, backUpPceData.Length);
-		float TimeCount = Time.realtimeSinceStartup - timeTmp;
-		if (TimeCount >= timeLimit) {
+		float timeUsed = Time.realtimeSinceStartup - searchStartTime;
+		if (timeUsed >= timeLimit) {
 			Debug.Log("TIMEOUT!!!");
 		}
-		Debug.Log("Node : " + nodeCounter + "   Time Used : " + TimeCount + "  MoveSets : " + this.boardData.moveSets.Count);
+		Debug.Log("Node : " + nodeCounter + "   Time Used : " + timeUsed + "  MoveSets : " + this.boardData.moveSets.Count);
 		if (ans[0] >= 0) {
 			result.Add(ans[0]);
 			result.Add(ans[1]);
@@ -342,8 +342,8 @@ public class BoardTool : MonoBehaviour {
 	//The ans be made by my new Algorithm
 	int[] SearchPerfectAns() {
 		int[] ans = new int[] { -1, -1 };
-		int totalPossCount = this.boardData.ChessDic.Count;
-		for (short i = 0; i < totalPossCount; i++) {
+		int pceKindCount = this.boardData.ChessDic.Count;
+		for (short i = 0; i < pceKindCount; i++) {
 			List<int> posList = this.boardData.ChessDic[this.boardData.sortedKeys[i]].Select(x => (int)x).ToList();
 			if (this.checkIsAbleDelAll(posList, ref ans)) {
 				return ans;
@@ -357,7 +357,7 @@ public class BoardTool : MonoBehaviour {
 
 	//Run DFS.
 	private int[] PruneAndSearch(int depth) {
-		if ((Time.realtimeSinceStartup - this.timeTmp) > this.timeLimit) {
+		if ((Time.realtimeSinceStartup - this.searchStartTime) > this.timeLimit) {
 			return new int[] { -2, -2 };
 		}
 		this.boardData.deletedPce.Sort();
@@ -376,20 +376,20 @@ public class BoardTool : MonoBehaviour {
 		this.SortDictionary(ref sortedKeys, ref valueLength);
 		if (this.isImpossibleBoard(sortedKeys))
 			return new int[] { -1, -1 };
-		Dictionary<short, List<short>> tmpBoardDatachessDic = new Dictionary<short, List<short>>();
-		this.boardData.CopyDic(tmpBoardDatachessDic, this.boardData.ChessDic);
+		Dictionary<short, List<short>> backUpChessDic = new Dictionary<short, List<short>>();
+		this.boardData.CopyDic(backUpChessDic, this.boardData.ChessDic);
 		int[] backUpPceData = new int[tablePceData.Length];
 		Array.Copy(tablePceData, backUpPceData, tablePceData.Length);
 
 		for (int i = this.boardData.moveSets.Count - 1; i >= 0; i--) {
-			int possA = this.boardData.moveSets[i][0];
-			int possB = this.boardData.moveSets[i][1];
-			if (this.checkIsAbleDel(possA, possB)) {
-				short delPceId = (short)this.GetData(possA);
-				this.DelPair(possA, possB);
-				this.boardData.deletedPce.Add(possA);
-				this.boardData.deletedPce.Add(possB);
-				if (!this.boardData.ChessDic[delPceId].Remove((short)possA) || !this.boardData.ChessDic[delPceId].Remove((short)possB)) {
+			int posA = this.boardData.moveSets[i][0];
+			int posB = this.boardData.moveSets[i][1];
+			if (this.checkIsAbleDel(posA, posB)) {
+				short delPceId = (short)this.GetData(posA);
+				this.DelPair(posA, posB);
+				this.boardData.deletedPce.Add(posA);
+				this.boardData.deletedPce.Add(posB);
+				if (!this.boardData.ChessDic[delPceId].Remove((short)posA) || !this.boardData.ChessDic[delPceId].Remove((short)posB)) {
 					Debug.Log("removing error");
 				}
 				if (this.boardData.ChessDic[delPceId].Count == 0) {
@@ -398,13 +398,13 @@ public class BoardTool : MonoBehaviour {
 				int[] ans = PruneAndSearch(depth - 1);
 				nodeCounter++;
 				Array.Copy(backUpPceData, tablePceData, backUpPceData.Length);
-				this.boardData.CopyDic(this.boardData.ChessDic, tmpBoardDatachessDic);
-				this.boardData.deletedPce.Remove(possA);
-				this.boardData.deletedPce.Remove(possB);
+				this.boardData.CopyDic(this.boardData.ChessDic, backUpChessDic);
+				this.boardData.deletedPce.Remove(posA);
+				this.boardData.deletedPce.Remove(posB);
 				if (ans[0] < 0) {
 					continue;
 				} else {
-					return new int[] { possA, possB };
+					return new int[] { posA, posB };
 				}
 			}
 		}
@@ -427,10 +427,10 @@ public class BoardTool : MonoBehaviour {
 					Array.Copy(backUpPceData, tablePceData, tablePceData.Length);
 					continue;
 				}
-				int[] gogo = TryAnsFromCheatText();
+				int[] nextAns = TryAnsFromCheatText();
 				Array.Copy(backUpPceData, tablePceData, tablePceData.Length);
-				if (gogo[0] < 0)
-					return gogo;
+				if (nextAns[0] < 0)
+					return nextAns;
 				return new int[] { ansList[i], ansList[i + 1] };
 			}
 		}
@@ -537,15 +537,15 @@ public class BoardTool : MonoBehaviour {
 					break;
 			}
 		}
-		int posA_ = (posA / tableNCol + 1) * (tableNCol + 2) + posA % tableNCol + 1;
-		int posB_ = (posB / tableNCol + 1) * (tableNCol + 2) + posB % tableNCol + 1;
-		return this.searchIsPathOk(ref searchTable, posA_, posB_, 2, -1);
+		int searchPosA = (posA / tableNCol + 1) * (tableNCol + 2) + posA % tableNCol + 1;
+		int searchPosB = (posB / tableNCol + 1) * (tableNCol + 2) + posB % tableNCol + 1;
+		return this.searchIsPathOk(ref searchTable, searchPosA, searchPosB, 2, -1);
 	}
 
 	BoardData boardData = new BoardData();
 
 	private int[] SearchBrutely() {
-		if ((Time.realtimeSinceStartup - this.timeTmp) > this.timeLimit) {
+		if ((Time.realtimeSinceStartup - this.searchStartTime) > this.timeLimit) {
 			return new int[] { -2, -2 };
 		}
 
@@ -559,28 +559,28 @@ public class BoardTool : MonoBehaviour {
 		if (this.isImpossibleBoard(sortedKeys))
 			return new int[] { -1, -1 };
 
-		Dictionary<short, List<short>> tmpBoardDatachessDic = new Dictionary<short, List<short>>();
-		this.boardData.CopyDic(tmpBoardDatachessDic, this.boardData.ChessDic);
+		Dictionary<short, List<short>> backUpChessDic = new Dictionary<short, List<short>>();
+		this.boardData.CopyDic(backUpChessDic, this.boardData.ChessDic);
 		int[] backUpPceData = new int[tablePceData.Length];
 		Array.Copy(tablePceData, backUpPceData, tablePceData.Length);
 
-		int totalPossCount = this.boardData.ChessDic.Count;
-		for (short possA2 = 0; possA2 < totalPossCount; possA2++) {
-			List<int> posList = this.boardData.ChessDic[sortedKeys[possA2]].Select(i => (int)i).ToList();
+		int pceKindCount = this.boardData.ChessDic.Count;
+		for (short keyIndex = 0; keyIndex < pceKindCount; keyIndex++) {
+			List<int> posList = this.boardData.ChessDic[sortedKeys[keyIndex]].Select(i => (int)i).ToList();
 			if (checkIsAbleDelAll(posList, ref deletedPos)) {
 				DelPair(deletedPos[0], deletedPos[1]);
-				if (!this.boardData.ChessDic[sortedKeys[possA2]].Remove((short)deletedPos[0]) ||
-					!this.boardData.ChessDic[sortedKeys[possA2]].Remove((short)deletedPos[1])) {
+				if (!this.boardData.ChessDic[sortedKeys[keyIndex]].Remove((short)deletedPos[0]) ||
+					!this.boardData.ChessDic[sortedKeys[keyIndex]].Remove((short)deletedPos[1])) {
 					Debug.Log("removing error");
 				}
-				if (this.boardData.ChessDic[sortedKeys[possA2]].Count == 0) {
-					this.boardData.ChessDic.Remove(sortedKeys[possA2]);
+				if (this.boardData.ChessDic[sortedKeys[keyIndex]].Count == 0) {
+					this.boardData.ChessDic.Remove(sortedKeys[keyIndex]);
 				}
 				if (this.boardData.ChessDic.Count != 0) {
 					int[] resultAns = SearchBrutely();
 					nodeCounter++;
 					Array.Copy(backUpPceData, tablePceData, backUpPceData.Length);
-					this.boardData.CopyDic(this.boardData.ChessDic, tmpBoardDatachessDic);
+					this.boardData.CopyDic(this.boardData.ChessDic, backUpChessDic);
 					if (resultAns[0] < 0) {
 						return resultAns;
 					} else {
@@ -597,24 +597,24 @@ public class BoardTool : MonoBehaviour {
 			}
 		}
 
-		for (short possA = 0; possA < totalPossCount; possA++) {
-			List<int> posList = this.boardData.ChessDic[sortedKeys[possA]].Select(i => (int)i).ToList();
+		for (short keyIndex = 0; keyIndex < pceKindCount; keyIndex++) {
+			List<int> posList = this.boardData.ChessDic[sortedKeys[keyIndex]].Select(i => (int)i).ToList();
 			for (int checkIndexA = 0; checkIndexA < posList.Count - 1; checkIndexA++) {
 				for (int checkIndexB = checkIndexA + 1; checkIndexB < posList.Count; checkIndexB++) {
 					if (checkIsAbleDel(posList[checkIndexA], posList[checkIndexB])) {
 						DelPair(posList[checkIndexA], posList[checkIndexB]);
-						if (!this.boardData.ChessDic[sortedKeys[possA]].Remove((short)posList[checkIndexA]) ||
-							!this.boardData.ChessDic[sortedKeys[possA]].Remove((short)posList[checkIndexB])) {
+						if (!this.boardData.ChessDic[sortedKeys[keyIndex]].Remove((short)posList[checkIndexA]) ||
+							!this.boardData.ChessDic[sortedKeys[keyIndex]].Remove((short)posList[checkIndexB])) {
 							Debug.Log("removing error");
 						}
-						if (this.boardData.ChessDic[sortedKeys[possA]].Count == 0) {
-							this.boardData.ChessDic.Remove(sortedKeys[possA]);
+						if (this.boardData.ChessDic[sortedKeys[keyIndex]].Count == 0) {
+							this.boardData.ChessDic.Remove(sortedKeys[keyIndex]);
 						}
 						if (this.boardData.ChessDic.Count != 0) {
 							int[] resultAns = SearchBrutely();
 							nodeCounter++;
 							Array.Copy(backUpPceData, tablePceData, backUpPceData.Length);
-							this.boardData.CopyDic(this.boardData.ChessDic, tmpBoardDatachessDic);
+							this.boardData.CopyDic(this.boardData.ChessDic, backUpChessDic);
 							if (resultAns[0] < 0) {
 								continue;
 							} else {
