@@ -10,7 +10,7 @@ using System.IO;
 
 public class Test : MonoBehaviour {
 	public static Test Inst=null;
-	private string m_strss=string.Empty;
+	private string m_strLog=string.Empty;
 	private static Dictionary<string, int> er;
 
 	private const KeyCode OK_BUTTON = KeyCode.JoystickButton0;
@@ -39,7 +39,7 @@ public class Test : MonoBehaviour {
 		if (GUI.Button(new Rect(50, 200, 200, 100), "buy")){
 			Testhttp();
 		}
-		GUI.Label(new Rect(300, 50, 900, 900), m_strss,guiStyle);
+		GUI.Label(new Rect(300, 50, 900, 900), m_strLog,guiStyle);
 	}
 
 	// Update is called once per frame
@@ -57,7 +57,7 @@ public class Test : MonoBehaviour {
 		}
 	}
 	void Java_MILogin(){
-		m_strss+=" login \n";
+		m_strLog+=" login \n";
 		using(AndroidJavaClass jc = new AndroidJavaClass("com.unity3d.player.UnityPlayer")){
 			using(AndroidJavaObject jo = jc.GetStatic<AndroidJavaObject>("currentActivity")){
 				jo.Call("mi_login","hehe");
@@ -66,7 +66,7 @@ public class Test : MonoBehaviour {
 	}
 
 	public void Java_MIPayment(string stritem,int num){
-		m_strss+=" buy\n ";
+		m_strLog+=" buy\n ";
 		using(AndroidJavaClass jc = new AndroidJavaClass("com.unity3d.player.UnityPlayer")){
 			using(AndroidJavaObject jo = jc.GetStatic<AndroidJavaObject>("currentActivity")){
 				jo.Call("buy_test","hehe",stritem,num);
@@ -75,15 +75,14 @@ public class Test : MonoBehaviour {
 	}
 
 	public void MsgAdd(string str){
-		m_strss=m_strss + str +"\n";
+		m_strLog=m_strLog + str +"\n";
 	}
 	public void MsgFromJava(string str){
-		m_strss=m_strss + "MsgFromJava:" + str +"\n";
+		m_strLog=m_strLog + "MsgFromJava:" + str +"\n";
 		AnalyzeMsg (str);
 	}
 	private void AnalyzeMsg(string str) {
 		string[] packet=str.Split ('\t');
-		int len = packet.Length;
 		switch (packet [0]) {
 		case "UID":
 			func_Login (packet [1],packet[2]);     
@@ -97,7 +96,7 @@ public class Test : MonoBehaviour {
 	private void func_Login(string struid,string session){
 		int uid;
 		int.TryParse (struid, out uid);
-		m_strss=m_strss + "UID:" + uid.ToString() +" Session:" + session + "\n";
+		m_strLog=m_strLog + "UID:" + uid.ToString() +" Session:" + session + "\n";
 		string accessToken = String.Format("mitv_{0}",uid);
 		if(Net.mainServerLogin(accessToken, session, "sofaman")){
 			Net.Inst.IsConnected=true;

@@ -9,16 +9,16 @@ public class CExcel {
 	int		 len_h;
 	
 	int line_now;
-	int idx_row;
+	int idx_col;
 	
 	public CExcel() {
 		line_now = 0;
-		idx_row = 0;
+		idx_col = 0;
 	}
 	
 	public CExcel(string fname) {
 		line_now = 0;
-		idx_row = 0;
+		idx_col = 0;
 		Load(fname);
 	}
 	
@@ -55,24 +55,24 @@ public class CExcel {
 	public int ReadNum(int xline)
 	{
 		int wNo;
-		string wS = buff[(xline*len_w)+idx_row];
+		string wS = buff[(xline*len_w)+idx_col];
 		bool wB = int.TryParse(wS,out wNo);
 		if(!wB) wNo = 0;
-		idx_row++;
+		idx_col++;
 		return wNo;
 	}
 	
 	public string ReadStr(int xline)
 	{
-		string wS = buff[(xline*len_w)+idx_row];
-		idx_row++;
+		string wS = buff[(xline*len_w)+idx_col];
+		idx_col++;
 		return wS;
 	}
 
 	public bool LineChange(int xline)
 	{
 		line_now = xline;
-		idx_row = 0;
+		idx_col = 0;
 		if(xline>=len_h) return false;
 		return true;
 	}

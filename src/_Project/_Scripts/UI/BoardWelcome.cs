@@ -87,10 +87,9 @@ public class BoardWelcome: MonoBehaviour
     public bool ReadFirstInfo ()
     {
         string readPath = Application.persistentDataPath + "/FirstInfo";
-        string txt = string.Empty;
         try
         {
-            txt = File.ReadAllText(readPath);
+            File.ReadAllText(readPath);
             return true;
         } catch (Exception)
         {

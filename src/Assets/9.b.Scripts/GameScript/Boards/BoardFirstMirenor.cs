@@ -35,7 +35,7 @@ public class BoardFirstMirenor : MonoBehaviour
     private string[] firstNickName;
     private string[] lastNickName;
     private string[] photoUrls;
-    private int nowSelectPhotoUrl = -1;
+    private int nowSelectPhotoIndex = -1;
 
     private void Awake()
     {
@@ -243,19 +243,19 @@ public class BoardFirstMirenor : MonoBehaviour
 
     private void SetPhotoUrl()
     {
-        loginPhotoUrl = photoUrls[nowSelectPhotoUrl];
+        loginPhotoUrl = photoUrls[nowSelectPhotoIndex];
 
         photoImage.GetComponent<ShowUrlImage>().Show(loginPhotoUrl);
 
-        photoNum.GetComponent<UILabel>().text = (nowSelectPhotoUrl + 1).ToString("00") + "/" + photoUrls.Length.ToString("00");
+        photoNum.GetComponent<UILabel>().text = (nowSelectPhotoIndex + 1).ToString("00") + "/" + photoUrls.Length.ToString("00");
     }
 
     private void SetPhotoUrl(int index)
     {
-        if (index == nowSelectPhotoUrl)
+        if (index == nowSelectPhotoIndex)
             return;
 
-        nowSelectPhotoUrl = index;
+        nowSelectPhotoIndex = index;
 
         SetPhotoUrl();
     }
@@ -272,13 +272,13 @@ public class BoardFirstMirenor : MonoBehaviour
 
     private void ChangePhoto(int addIndex)
     {
-        nowSelectPhotoUrl += addIndex;
+        nowSelectPhotoIndex += addIndex;
 
-        if (nowSelectPhotoUrl < 0)
-            nowSelectPhotoUrl = photoUrls.Length - 1;
+        if (nowSelectPhotoIndex < 0)
+            nowSelectPhotoIndex = photoUrls.Length - 1;
         else
-            if (nowSelectPhotoUrl >= photoUrls.Length)
-                nowSelectPhotoUrl = 0;
+            if (nowSelectPhotoIndex >= photoUrls.Length)
+                nowSelectPhotoIndex = 0;
 
         SetPhotoUrl();
     }

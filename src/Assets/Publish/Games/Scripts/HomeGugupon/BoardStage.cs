@@ -116,8 +116,8 @@ public class BoardStage : MonoBehaviour {
 		string stageName = string.Empty;
 		string stageDescribe = string.Empty;
 		int bossID = 0;
-		int[] destroyInfo = new int[128];
-		stageManager.FindStageInfo(PlayMode.Stage, PlayerManager.playStageNum, ref stageName, ref stageDescribe, ref bossID, ref destroyInfo);
+		int[] stageTable = new int[128];
+		stageManager.FindStageInfo(PlayMode.Stage, PlayerManager.playStageNum, ref stageName, ref stageDescribe, ref bossID, ref stageTable);
 
 		ui_stagenum.text = "第" + PlayerManager.playStageNum.ToString() + "关";
 		ui_stagename.text = stageName;
@@ -125,7 +125,7 @@ public class BoardStage : MonoBehaviour {
 		ui_stage_myscore.text = PlayerManager.netInfo.find_myscore.ToString();
 		ui_stage_worldscore.text = PlayerManager.netInfo.find_worldscore.ToString();
 
-		int persentPass = (PlayerManager.netInfo.find_try > 0) ? (int)(PlayerManager.netInfo.find_pass * 100 / PlayerManager.netInfo.find_try) : 0;
+		int persentPass = (PlayerManager.netInfo.find_try > 0) ? PlayerManager.netInfo.find_pass * 100 / PlayerManager.netInfo.find_try : 0;
 		ui_passpersent.text = persentPass.ToString() + "%";
 		bossPhoto.SetBossID(bossID);
 		showBoardTween.PlayOpen(()=>{});
