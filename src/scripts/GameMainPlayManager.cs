@@ -81,7 +81,7 @@ public class GameMainPlayManager : MonoBehaviour
 		string prefix = "/UI Root/Camera/panel/";
 		ubQuit = GameObject.Find(prefix + "btn_game_quit").GetComponent<UIButton>();
 		ubUndo = GameObject.Find(prefix + "btn_undo").GetComponent<UIButton>();
-		NGUITools.SetActive(ubUndo.gameObject, false);
+		NGUITools.SetActive(ubUndo.transform.gameObject, false);
 		txt_anykey = GameObject.Find(prefix + "txt_anykey");
 		
 		board_battle1_player = GameObject.Find(prefix + "ui_stage/board_player");
