@@ -10,8 +10,12 @@ public class LoginTests : GameTest
 	public void FirstRunSavesTheProfileAndLogsInThenLaterRunsSkipTheBoard()
 	{
 		UnityEngine.Random.seed = 7;
-		ToHome();
-		string first = Look();
+		// OK as soon as the board is there, before its photos are in, does nothing
+		Do("wait 4", "press Space");
+		for (int i = 0; i < 100 && GuguPonHost.Host.Command("click btn_ok").StartsWith("error"); i++) Do("wait 0.01");
+		Assert.False(System.IO.File.Exists(System.IO.Path.Combine(data, "MirenorLoginInfo")));
+		Do("wait 2");
+		string first = Until(l => Shown(l, Board + "txt_nickname") != null);
 		string nickname = Shown(first, Board + "txt_nickname");
 		string[][] parts = System.IO.File.ReadAllLines(System.AppContext.BaseDirectory + "Resources/data/MirenorNickname.txt").Select(l => l.Split('\t')).ToArray();
 		Assert.Contains(parts, p => nickname.StartsWith(p[0]));

@@ -156,6 +156,7 @@ public class BoardFirstMirenor : MonoBehaviour
                 ChangeNickname();
                 break;
             case "btn_ok":
+                if (!isReadyLoadUrls) break;
                 CloseBoard(actionGoMainMap);
                 break;
         }
