@@ -169,6 +169,19 @@ public class PlayTests : GameTest
 	}
 
 	[Fact]
+	public void VsAIDropsItsSelectionWhenThePlayerTookItsPairFirst()
+	{
+		UnityEngine.Random.seed = 1;
+		ToMap();
+		Do("click btn_vsAI", "wait 1", "click btn_ai_0", "wait 2");
+		// with this seed the AI has chosen (4,6) and goes for (1,7)
+		Cell(4, 6);
+		Cell(1, 7);
+		Assert.Equal("2", Shown(Do("wait 2.5", "look"), "txt_count_1"));
+		Assert.DoesNotContain(UnityEngine.GameObject.Find("/mainTable").transform.Cast<UnityEngine.Transform>(), t => t.name.StartsWith("Line2P"));
+	}
+
+	[Fact]
 	public void VsAILostGoesBackToTheMapOnAnyKey()
 	{
 		// with this seed the AI once froze when a new line was drawn over one still drawing

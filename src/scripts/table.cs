@@ -580,6 +580,7 @@ public class table : MonoBehaviour
 			GoDeletePce(aiPosBegin, aiPosEnd);
 		} else {
 			DelLine(1);
+			deleteSelectLine(1);
 		}
 		aiIdleBeginTime = Time.time;
 		aiAction = AIAction.Idle;
