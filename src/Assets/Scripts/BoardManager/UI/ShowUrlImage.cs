@@ -31,6 +31,7 @@ public class ShowUrlImage : MonoBehaviour {
     private IEnumerator ShowPhoto(string url) {
         WWW www = new WWW(url);
         yield return www;
+        if (!string.IsNullOrEmpty(www.error)) yield break;
         mUITexture.mainTexture = www.texture;
 
         CacheUrlImage.SetImage(url, www.texture);
