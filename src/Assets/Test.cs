@@ -139,6 +139,8 @@ public class Test : MonoBehaviour {
 		HttpWebResponse response = request.GetResponse() as HttpWebResponse; 
 		Stream myResponseStream = null; 
 		StreamReader myStreamReader = null; 
+		try
+		{
 		//返回内容 
 		myResponseStream = response.GetResponseStream(); 
 		myStreamReader = new StreamReader(myResponseStream);
@@ -156,6 +158,12 @@ public class Test : MonoBehaviour {
 			if (buffSize == 0) break; 
 		} 
 		return strBuff; 
+		}
+		finally
+		{
+			if (myStreamReader != null) myStreamReader.Close();
+			response.Close();
+		}
 	} 
 
 	#region mi
