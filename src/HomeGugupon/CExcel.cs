@@ -32,7 +32,7 @@ public class CExcel {
 		string wS;
  		TextAsset wTA = (TextAsset)Resources.Load(fname,typeof(TextAsset));
  		wS = wTA.text;
-		wS.Replace("\r",String.Empty);
+		wS = wS.Replace("\r",String.Empty);
 		string[] wSa = wS.Split('\n');
 		
 		string[] wSaItem = wSa[0].Split('\t');
